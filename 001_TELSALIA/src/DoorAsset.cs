@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds an asset index with min and max percent ranges.
+/// </summary>
+public class DoorAsset{
+	public int asset;
+	public Vector2 minPercent;
+	public Vector2 maxPercent;
+
+	public DoorAsset(int asset, Vector2 minPercent, Vector2 maxPercent){
+		this.asset = asset;
+		this.minPercent = minPercent;
+		this.maxPercent = maxPercent;
+	}
+}

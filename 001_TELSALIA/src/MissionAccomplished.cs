@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MissionAccomplished : MissionDisplayPart2
+{
+	public override void update(Mission2 mission2, bool updateProgress)
+	{
+		// Shown for both accomplished and finished states.
+		gameObject.SetActive(mission2.state == Mission2State.accomplished || mission2.state == Mission2State.finished);
+	}
+}
