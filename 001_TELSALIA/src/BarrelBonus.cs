@@ -77,9 +77,9 @@ public class BarrelBonus : BasicSimpleEntity {
 		pup.WaitToDo(()=>{col.enabled = true;}, 15);
 		base.OnInstantiate();
 		// Replaces the base update with the two barrel updates registered here.
-		pup.SetUpdate(null, "mainUpdate", UpdatePhase.pregame, 0);
-		pup.SetUpdate(update, "mainUpdateBARREL", UpdatePhase.updateEnd, 2);
-		pup.SetUpdate(update2, "mainUpdateBARREL2", UpdatePhase.update, 2);
+		pup.SetUpdate(null, "mainUpdate", UpdatePhase.Fixed, 0);
+		pup.SetUpdate(update, "mainUpdateBARREL", UpdatePhase.Late, 2);
+		pup.SetUpdate(update2, "mainUpdateBARREL2", UpdatePhase.Update, 2);
 	}
 	void onUnBarrel() {
 		landed = true;

@@ -146,7 +146,7 @@ public class BasicEnemy : BasicSimpleEntity {
 	void onMainDied(){
 		mainDied = true;
 		// Replaces the normal update so the enemy escapes instead of pursuing.
-		pup.SetUpdate (updateEscape, "mainUpdate", UpdatePhase.afterFrame, 0);
+		pup.SetUpdate (updateEscape, "mainUpdate", UpdatePhase.Late, 0);
 	}
 
 	protected virtual void updateEscape() {
@@ -223,7 +223,7 @@ public class BasicEnemy : BasicSimpleEntity {
 				pup.SetUpdate(()=>{
 					spr.color = GameHelper.rainbowColor;
 				},"colorUpdate"
-					,UpdatePhase.afterFrame, 0);
+					,UpdatePhase.Late, 0);
 			} else
 			if (!isGroundEnemy) {
 				
@@ -366,13 +366,13 @@ public class BasicEnemy : BasicSimpleEntity {
 		// The reparent and update stop run at a very low cleanup priority, -10000000. die is
 		// scheduled at -10000001, so when both fall in the same cleanup it comes after the
 		// reparent.
-		pup.WaitToDo(PlaceAtGoodPlace, 0, "place",UpdatePhase.cleanUp,-10000000);
+		pup.WaitToDo(PlaceAtGoodPlace, 0, "place",UpdatePhase.Late,-10000000);
 		// While sliding the enemy dies at once; otherwise it dies after a random 1 or 2 frames,
 		// because Random.Range with ints excludes the upper bound.
 		if (GameHelper.instance.sliding) {
 			die ();
 		} else {
-			pup.WaitToDo (die, UnityEngine.Random.Range (1, 3), null, UpdatePhase.cleanUp,-10000001);
+			pup.WaitToDo (die, UnityEngine.Random.Range (1, 3), null, UpdatePhase.Late,-10000001);
 		}
 		if (bounceBoostToGive!=0 && specialEffect == SpecialEnemyType.none) {
 			if (MainChar.instance.currentState is MainCharStateNormal) {
@@ -399,11 +399,11 @@ public class BasicEnemy : BasicSimpleEntity {
 		if (otherCol!=null) {
 			otherCol.enabled = false;
 		}
-		pup.WaitToDo(PlaceAtGoodPlace, 0, "place",UpdatePhase.cleanUp,-10000000);
+		pup.WaitToDo(PlaceAtGoodPlace, 0, "place",UpdatePhase.Late,-10000000);
 		if (GameHelper.instance.sliding) {
 			die ();
 		} else {
-			pup.WaitToDo (die, UnityEngine.Random.Range (1, 3), null, UpdatePhase.cleanUp,-10000001);
+			pup.WaitToDo (die, UnityEngine.Random.Range (1, 3), null, UpdatePhase.Late,-10000001);
 		}
 		if (stompToGive!=0) {
 			MainChar.instance.receiveStompBoost(stompToGive);
@@ -413,7 +413,7 @@ public class BasicEnemy : BasicSimpleEntity {
 
 	void PlaceAtGoodPlace() {
 
-		pup.SetUpdate (null, "mainUpdate", UpdatePhase.afterFrame, 0);
+		pup.SetUpdate (null, "mainUpdate", UpdatePhase.Late, 0);
 		transform.parent = null;
 	}
 
@@ -444,17 +444,17 @@ public class BasicEnemy : BasicSimpleEntity {
 					this.vX-=GameHelper.instance.generalSpeed;
 					float height = (this.transform.position-MainChar.instance.transform.position).magnitude;
 					this.vY = UnityEngine.Random.Range(15,50);
-					this.pup.WaitToDo(die,(int)(height*0.01f),null,UpdatePhase.beforeFrame,0);
+					this.pup.WaitToDo(die,(int)(height*0.01f),null,UpdatePhase.Fixed,0);
 					// The normal update is cancelled so that bounce() alone moves the body until
 					// die runs.
 					pup.CancelUpdate();
 					this.vR = UnityEngine.Random.Range(-0.25f,-1f);
-					pup.SetUpdate(bounce, "mainUpdate",UpdatePhase.afterFrame,0);
+					pup.SetUpdate(bounce, "mainUpdate",UpdatePhase.Late,0);
 					transform.parent = null;
 				}
 			} else {
 				this.vX = 0;
-				this.pup.WaitToDo(die,UnityEngine.Random.Range(0,2),null,UpdatePhase.beforeFrame,0);
+				this.pup.WaitToDo(die,UnityEngine.Random.Range(0,2),null,UpdatePhase.Fixed,0);
 			}
 			if (specialEffect == SpecialEnemyType.barrel) {
 				MissionMaster2.Call("jelEBoomSmash");
@@ -638,7 +638,7 @@ public class BasicEnemy : BasicSimpleEntity {
 		// twice; that is what specialHadBeenKilled guards.
 		if (isSpecial && !caught) {
 			specialHadBeenKilled = true;
-			pup.WaitToDo (dieFinish, 0, "dieFinish",  UpdatePhase.cleanUp,-100000);
+			pup.WaitToDo (dieFinish, 0, "dieFinish",  UpdatePhase.Late,-100000);
 		}
 		if (specialEffect == SpecialEnemyType.advertisement && !GameMaster.caller.Echo ("alreadyPinata") && !caught && !alreadyGiven) {
 			// A door kill near the hero, within 500 up or down and 1500 across, spawns no pinata.
@@ -744,19 +744,19 @@ public class BasicEnemy : BasicSimpleEntity {
 				{
 					pup.Pool ();
 				}
-				, 0,null,  UpdatePhase.cleanUp,-100000);
+				, 0,null,  UpdatePhase.Late,-100000);
 		}
 	}
 
 	internal void getHooked() {
-		pup.SetUpdate (hookedUpdate, "hookUpdate", UpdatePhase.afterFrame, 0);
-		pup.SetUpdate (null, "mainUpdate", UpdatePhase.afterFrame, 0);
+		pup.SetUpdate (hookedUpdate, "hookUpdate", UpdatePhase.Late, 0);
+		pup.SetUpdate (null, "mainUpdate", UpdatePhase.Late, 0);
 		transform.parent = null;
 		// hookedPos is stored but not read in this file.
 		this.hookedPos = x-MainChar.instance.x;
 		hooked = true;
 		// Safety timeout: the hook is released after 60 frames if nothing ends it.
-		pup.WaitToDo (StopHooked, 60, "stopHookedSafe",UpdatePhase.beforeFrame,0);
+		pup.WaitToDo (StopHooked, 60, "stopHookedSafe",UpdatePhase.Fixed,0);
 	}
 
 	internal void getHooked2() {
@@ -764,8 +764,8 @@ public class BasicEnemy : BasicSimpleEntity {
 
 	public void StopHooked() {
 		pup.CancelWaitToDo("stopHookedSafe");
-		pup.SetUpdate (null, "hookUpdate", UpdatePhase.afterFrame, 0);
-		pup.SetUpdate (update, "mainUpdate", UpdatePhase.afterFrame, 0);
+		pup.SetUpdate (null, "hookUpdate", UpdatePhase.Late, 0);
+		pup.SetUpdate (update, "mainUpdate", UpdatePhase.Late, 0);
 		hooked = false;
 	}
 
@@ -775,8 +775,8 @@ public class BasicEnemy : BasicSimpleEntity {
 	}
 
 	public void HookedFinish() {
-		pup.SetUpdate (null, "mainUpdate", UpdatePhase.afterFrame, 0);
-		pup.SetUpdate (null, "hookUpdate", UpdatePhase.afterFrame, 0);
+		pup.SetUpdate (null, "mainUpdate", UpdatePhase.Late, 0);
+		pup.SetUpdate (null, "hookUpdate", UpdatePhase.Late, 0);
 		MainChar.instance.landOnGummy(this);
 		hooked = false;
 	}

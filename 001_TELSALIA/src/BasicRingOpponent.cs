@@ -59,7 +59,7 @@ public class BasicRingOpponent : Base {
 		// Only values below 1 zoom the camera; the default of 1 leaves it alone.
 		if(zoomOutAmount < 1) ZoomOut();
 		if(time != null) {
-			pup.SetUpdate(updateTimeScale, "updateTimeScale", UpdatePhase.pregame, 0);
+			pup.SetUpdate(updateTimeScale, "updateTimeScale", UpdatePhase.Fixed, 0);
 		}
 	    // Sounds stay muted until the pre-advance is done.
 	    clip.dontDoSounds = false;

@@ -550,7 +550,7 @@ public class PartSection {
 		try {
 			// Schedules Unload after one second; InRange resets that delay each time it sees the
 			// cell.
-			CakePartManager.currentManager.pup.WaitToDo(Unload, 1, name, UpdatePhase.UPDATE);
+			CakePartManager.currentManager.pup.WaitToDo(Unload, 1, name, UpdatePhase.Update);
 			myDelay = CakePartManager.currentManager.pup.GetWaitToDo(name);
 			long here = mySection[x];
 			if (here == -1) {

@@ -20,7 +20,7 @@ public class CandyWrappedLikeCashbag : CashBag {
 		// After 40 ticks, if no other bag answers the echo, the level is allowed to finish.
 		GameMaster.allPlaysPuppet.WaitToDo(()=> {
 			GameMaster.caller.CancelListenEcho("aBagThere", onBagThere);
-			if(!GameMaster.caller.Echo<bool>("aBagThere")) {
+			if(GameMaster.caller.Echo<bool>("aBagThere").Length == 0) {
 				GameHelper.instance.canFinish = true;
 				GameMaster.caller.Call("canFinish");
 			}

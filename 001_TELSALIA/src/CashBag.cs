@@ -72,7 +72,7 @@ public class CashBag : BasicSimpleEntity
                 pup.Tween("pop", transform.DOScale(new Vector3(1f, 1f, 1f), 0.1f));
                 MainChar.instance.receiveGolds(money * 0.1f, transform, false, true);
             }
-        }, "updateMeMoney", 15, UpdatePhase.Internal);
+        }, "updateMeMoney", 15, UpdatePhase.Update);
 
         // Together with the 40% trickle this makes the full 100% of money.
         pup.WaitToDo(() =>

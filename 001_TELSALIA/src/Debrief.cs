@@ -365,7 +365,7 @@ public class Debrief {
 		} else if (SaveObject.Get<Progress>().justFinishedRift) {
 			Debrief.CompileCash ();
 
-			FPI.inst.GotoShopFromGameplayInDebrief();
+			FPI.inst.GotoShopFromGameplayInDebrief(null);
 
 			SaveObject.progressCloud = FPI.RealProgress ();
 			SaveObject.Save ();
@@ -1074,8 +1074,8 @@ public class Debrief {
 		fastForward = true;
 		// A pending delayed step runs now and is then cancelled, so it does not run a second time
 		// when its timer fires.
-		if (PuppetMaster.GetStaticPuppet(GameState.debrief).GetWaitToDo("stepDebrief") != null) {
-			PuppetMaster.GetStaticPuppet(GameState.debrief).GetWaitToDo("stepDebrief").ExecuteNow();
+		if (PuppetMaster.GetStaticPuppet(GameState.Play).GetWaitToDo("stepDebrief") != null) {
+			PuppetMaster.GetStaticPuppet(GameState.Play).GetWaitToDo("stepDebrief").ExecuteNow();
 			PuppetMaster.CancelWaitToDo("stepDebrief");
 		} else {
 			NextDebrief ();

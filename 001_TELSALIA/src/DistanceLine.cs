@@ -68,7 +68,7 @@ public class DistanceLine : MonoBehaviour {
 			Destroy(pegs[count].trans.gameObject);
 		}
 
-		PuppetMaster.SetUpdate( UpdateChar, "updateCharInLine", GameState.PLAYING );
+		PuppetMaster.SetUpdate( UpdateChar, "updateCharInLine", GameState.Play );
 		pegs.Clear();
 		
 		if(SaveObject.Get<Progress>().timeAttackOpen){
@@ -183,7 +183,7 @@ public class DistanceLine : MonoBehaviour {
 			PuppetMaster.Tween("changeMe", DOTween.To(()=> totalDistance, 
 			           x=> totalDistance = x, 
 			           newDoorDist, 
-			           0.8f).SetEase(Ease.OutQuad).OnUpdate(UpdateAllPegs ), GameState.MENU);
+			           0.8f).SetEase(Ease.OutQuad).OnUpdate(UpdateAllPegs ), GameState.Play);
 			// here the config has done its job - we have the right arrangement of pegs around the next door;
 		}
 

@@ -444,7 +444,7 @@ public class Door : Base {
 
         LevelEventMonitor.numDoors += 1;
 
-		MainChar.instance.exitDoor();
+		MainChar.instance.exitDoor(0, 0);
 	    if (!MainChar.instance.inRift)
 	    {
             MainChar.instance.receiveStompBoost(1);

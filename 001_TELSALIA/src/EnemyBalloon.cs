@@ -12,7 +12,7 @@ public class EnemyBalloon : BasicEnemy {
 		startingPos = transform.localPosition;
 		base.Awake();
 		
-		pup.SetUpdate (update, "mainUpdate",UpdatePhase.POST, -1000);
+		pup.SetUpdate (update, "mainUpdate",UpdatePhase.Late, -1000);
 	}
 	
 	public override void update(){
@@ -22,7 +22,7 @@ public class EnemyBalloon : BasicEnemy {
 			vX = wielder.vX;
 			transform.parent = wielder.transform.parent;
 			transform.position += new Vector3 (-vX, 0, 0) ;
-			pup.SetUpdate (updateWielderDead, "mainUpdate",UpdatePhase.POST, -1000);
+			pup.SetUpdate (updateWielderDead, "mainUpdate",UpdatePhase.Late, -1000);
 			base.update();
 		} else {
 			transform.position = wielder.transform.position+startingPos;

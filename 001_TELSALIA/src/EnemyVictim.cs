@@ -110,7 +110,7 @@ public class EnemyVictim : BasicSimpleEntity {
 		vX = GameHelper.instance.generalSpeed + randomPos.x;
 		
 		pup.SetUpdate (update, "mainUpdate");
-		pup.SetUpdate (updateF, "mainUpdate2", UpdatePhase.NORMAL);
+		pup.SetUpdate (updateF, "mainUpdate2", UpdatePhase.Update);
 		// Collision returns after 10 ticks, 20 for a genie; boost is granted after 12.
 		pup.WaitToDo( () => { col.enabled = true;}, howMuch);
 		pup.WaitToDo( () => { boostUp = true;}, 12);

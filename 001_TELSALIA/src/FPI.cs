@@ -132,7 +132,7 @@ public class FPI : MonoBehaviour {
 		Master.caller.Listen("updateNewPurchase", OnPurchase);
 		Master.caller.Listen("AudioReady", OnAudioReady);
 		PuppetMaster.SetUpdate(cheatmetoday, "cheat");
-		PuppetMaster.GetStaticPuppet().RegisterControl(InputPhase.Down, KeyCode.Escape, ConfirmPage, "quitMe");
+		PuppetMaster.GetStaticPuppet().RegisterControl(InputPhase.ButtonDown, KeyCode.Escape, ConfirmPage, "quitMe");
 
 		// Volumes are set now in case audio is already up; an exception here is swallowed, so a
 		// not-yet-ready save or audio system does not stop Awake.
@@ -270,7 +270,7 @@ public class FPI : MonoBehaviour {
 		{
 			NormalStart(first: true);
 			
-			PuppetMaster.gameState = GameState.menu;
+			PuppetMaster.gameState = GameState.Menu;
 		}
 		else
 		{
@@ -628,7 +628,7 @@ public class FPI : MonoBehaviour {
 
 	public void ShowMissions(UIItem itm)
 	{
-		PuppetMaster.gameState = GameState.pause;
+		PuppetMaster.gameState = GameState.Pause;
 
 		UI.Get("missionInHudPage").transform.DOLocalMoveX(-370, 0.3f);
 		missionsShown = true;
@@ -1389,14 +1389,14 @@ public class FPI : MonoBehaviour {
 
 	public void Flash()
 	{
-		UI.GetPage("WhiteFlash").Show(sound : true);
+		UI.GetPage("WhiteFlash").Show();
 	}
 
 
 	public void ShowAd(UIItem itm = null)
 	{
 		UI.HideGroup("hud");
-		KongregateGameObject.instance.ShowAd();
+		KongregateGameObject.instance.ShowAd(0);
 	}
 
 	/// <summary>
@@ -1436,7 +1436,7 @@ public class FPI : MonoBehaviour {
 		else
 		{
 			PuppetMaster.WaitToDo(()=>{
-				UI.GetPage("pop_secondChance").Show(sound : true);
+				UI.GetPage("pop_secondChance").Show();
 			}, 3);
 		}
 
@@ -1675,12 +1675,12 @@ public class FPI : MonoBehaviour {
 
 	public void BeginStompListenForPopup(UIItem itm)
 	{
-		Inputs.RegisterControl(InputPhase.Down,ControllerButton.K1,1,ClosePopupAndStomp);
+		Inputs.RegisterControl(InputPhase.ButtonDown,ControllerButton.MOUSE,1,ClosePopupAndStomp);
 	}
 
 	void ClosePopupAndStomp()
 	{
-		Inputs.UnRegisterControl(InputPhase.Down,ControllerButton.K1,1,ClosePopupAndStomp);
+		Inputs.UnRegisterControl(InputPhase.ButtonDown,ControllerButton.MOUSE,1,ClosePopupAndStomp);
 		UI.GetPage("pop_tutoStomp").Hide();
 		UI.ShowGroup("pauseHud");
 		UI.GetPage("missionBeginning").Hide(true);
@@ -1801,7 +1801,7 @@ public class FPI : MonoBehaviour {
 	public void TogglePortal(UIItem itm)
 	{
 		if (OnCooldown) return;
-		GameMaster.allPlaysPuppet.WaitToDo(() => OnCooldown = false,50,null,UpdatePhase.lateUpdate);
+		GameMaster.allPlaysPuppet.WaitToDo(() => OnCooldown = false,50,null,UpdatePhase.Late);
 		
 		if (SaveObject.Get<Progress>().timeAttackOpen && !SaveObject.Get<Progress>().portalOpen) ToggleTimeAttack(itm);
 		OnCooldown = true;
@@ -2613,7 +2613,7 @@ public class FPI : MonoBehaviour {
 			clp.Play();
 			clp.clip.OnUpdate(.4f);
 			UI.GetPage("card_glow").Show();
-		},40,null,UpdatePhase.lateUpdate);
+		},40,null,phase: UpdatePhase.Late);
 	}
 
 	public void ClickParent(UIItem itm)
@@ -4227,7 +4227,7 @@ public class FPI : MonoBehaviour {
 	{
 		if (!missionsShown) {
 			missionsShown = true;
-			PuppetMaster.GetStaticPuppet(GameState.pause).CancelTween("tweenMissionPage");
+			PuppetMaster.GetStaticPuppet(GameState.Play).CancelTween("tweenMissionPage");
 			UI.Get("missionInHudPage").transform.DOLocalMoveX(-370, 0.3f);
 			SaveObject.Get<Progress>().clickedMissions = true;
 			
@@ -4414,7 +4414,7 @@ public class FPI : MonoBehaviour {
 	public void ToggleTimeAttack(UIItem itm)
 	{
 		if (OnCooldown) return;
-		GameMaster.allPlaysPuppet.WaitToDo(() => OnCooldown = false,50,null,UpdatePhase.lateUpdate);
+		GameMaster.allPlaysPuppet.WaitToDo(() => OnCooldown = false,50,null,UpdatePhase.Late);
 
 		if (SaveObject.Get<Progress>().portalOpen && !SaveObject.Get<Progress>().timeAttackOpen) TogglePortal(itm);
 		OnCooldown = true;

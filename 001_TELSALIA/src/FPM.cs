@@ -334,7 +334,7 @@ public class FPM
     {
         // Deactivation is deferred by 1 time unit under a per-mission key, so an immediate
         // deactivation is avoided and a repeat call uses the same key.
-        GameMaster.allPlaysPuppet.WaitToDo(obj.Deactivate, 1.0f, obj.id + "deactivate", UpdatePhase.updator, 0);
+        GameMaster.allPlaysPuppet.WaitToDo(obj.Deactivate, 1, obj.id + "deactivate", UpdatePhase.Update, 0);
     }
 
     private static void PunchFirework(Mission2 obj)
@@ -356,7 +356,7 @@ public class FPM
                 {
                     obj["reach2"] = 0;
                 },
-                10, obj.id + "punchFirework", UpdatePhase.updator, 0);
+                10, obj.id + "punchFirework", UpdatePhase.Update, 0);
         }
     }
 
@@ -429,7 +429,7 @@ public class FPM
                 coolingDownAchievement = false;
                 SubmitNewAchievement();
             },
-            70, "achievementSubmissionNow", GameState.menu);
+            70, "achievementSubmissionNow", GameState.Menu);
         }
 
     }

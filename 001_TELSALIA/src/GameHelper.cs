@@ -268,7 +268,7 @@ public class GameHelper
 		UI.GetPage("hud_debriefCash", true).Hide(true);
 		UI.HideGroup("pauseHud", true);
 
-		PuppetMaster.WaitToDo(ShowMeter, 25, "showMeter", GameState.Hud);
+		PuppetMaster.WaitToDo(ShowMeter, 25, "showMeter", GameState.Play);
 
 		//Listen to events	
 		GameMaster.caller.Listen<float>("launch", instance.OnLaunch);
@@ -450,7 +450,7 @@ public class GameHelper
 
 		// A queued new opponent replaces the current one once the HUD state is running.
 		if(SaveObject.Get<Progress>().newOpponent > 0) {
-			PuppetMaster.WaitToDo(CrushWithNewOpponent, 0, null, GameState.Hud);
+			PuppetMaster.WaitToDo(CrushWithNewOpponent, 0, null, GameState.Play);
 		}
 		// Double money is on only while saved time is left.
 		GameMaster.playerStats.doubleMoney = (float)(SaveObject.Get<Times>().doubleMoneyTimeLeft) > 0f;
@@ -854,7 +854,7 @@ public class GameHelper
 					UI.GetPage("missionInHudPage", true).Show(true);
 
 					UI.GetPage("missionInHudPage", true).transform.localPosition = new Vector3(-334, -322, 10);
-					PuppetMaster.GetStaticPuppet(GameState.Hud).Tween("tweenMissionPage",
+					PuppetMaster.GetStaticPuppet(GameState.Play).Tween("tweenMissionPage",
 						UI.GetPage("missionInHudPage", true).transform.DOLocalMove(new Vector3(200, -322, 10), 0.3f).SetDelay(1f));
 				}
 			}
@@ -1138,7 +1138,7 @@ public class GameHelper
 		// stay aligned.
 		PuppetMaster.WaitToDo(() => {
 			levelContainer.Translate(-16 * 125, 0, 0, null);
-		}, 1, null, GameState.Hud);
+		}, 1, null, GameState.Play);
 		spawnerBasic.BeginSpecialSpawns();
 	}
 	internal static void SpawnStopwatch()
@@ -1298,7 +1298,7 @@ public class GameHelper
 			-16f * 125f);
 		PuppetMaster.WaitToDo(() => {
 			levelContainer.Translate(-16 * 125, 0, 0, null);
-		}, 1, null, GameState.Hud);
+		}, 1, null, GameState.Play);
 
 
 
@@ -1545,7 +1545,7 @@ public class GameHelper
 		if (!prog.portalOpenedOnce)
 		{
 			// The game state switches to the HUD only on the first portal opening.
-			PuppetMaster.gameState = GameState.Hud;
+			PuppetMaster.gameState = GameState.Play;
 		}
 		prog.portalOpenedOnce = true;
 		GameMaster.caller.Call("openPortal");

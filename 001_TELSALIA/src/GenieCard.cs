@@ -304,7 +304,7 @@ public class GenieCard : BasicEnemy {
     /// </summary>
     void OnPool() {
         if (lastHitSuccess) {
-            MainChar.instance.receiveCashChest(this, GummyStats.flappyChestCash);
+            MainChar.instance.receiveCashChest(this, GummyStats.flappyChestCash, Vector3.zero);
             GameMaster.caller.Call("FinishGenie");
         } else if (finishing == false) {
             MainChar.instance.GetComponent<Puppet>().WaitToDo(() => {

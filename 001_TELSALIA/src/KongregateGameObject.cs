@@ -715,7 +715,7 @@ public class KongregateGameObject : MonoBehaviour, IStoreListener
     public void KongregateAdOpened(string param)
     {
         FPI.inst.ShowFocusLost();
-        PuppetMaster.CancelWaitToDo("noAdLa", GameState.ANY);
+        PuppetMaster.CancelWaitToDo("noAdLa", GameState.Play);
         AudioController.SetCategoryVolume("BGM", 0.0f);
     }
 

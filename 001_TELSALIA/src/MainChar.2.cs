@@ -30,8 +30,8 @@ public partial class MainChar:BasicSimpleEntity
 		UI.GetPage("missionBeginning",true).Hide(false,false);
 		UI.Get<UIButton>("missionBeginning",true).available = false;
 		FPI.inst.HideMissionsInHud();
-		PuppetMaster.GetStaticPuppet(GameState.PLAYING).CancelTween("tweenMissionPage");
-		((UI.GetPage("missionInHudPage",true).transform.Find("hud_missions")).DOLocalMove(new Vector3(-367.4663f,381,-10),.25f,false));
+		PuppetMaster.GetStaticPuppet(GameState.Play).CancelTween("tweenMissionPage");
+		(UI.GetPage("missionInHudPage",true).transform.Find("hud_missions")).DOLocalMove(new Vector3(-367.4663f,381,-10),.25f,false);
 
 		GameHelper.instance.camera.cam.eventMask = 0;
 		if(launchData.magnitude<1) launchData = new Vector3(1,0,0);
@@ -43,8 +43,8 @@ public partial class MainChar:BasicSimpleEntity
 		vY = launchData.normalized.y*calculatedSpd+10;
 		playAnim("launch");
 		ropeHook.gameObject.SetActive(false);
-		pup.SetUpdate(AgainstOpponentUpdate,"baseUpdate",UpdatePhase.PRE_UPDATE);
-		pup.SetUpdate(updateGravity,"gravityUpdate",UpdatePhase.PRE_UPDATE);
+		pup.SetUpdate(AgainstOpponentUpdate,"baseUpdate",UpdatePhase.Fixed);
+		pup.SetUpdate(updateGravity,"gravityUpdate",UpdatePhase.Fixed);
 
 		if(SaveObject.Get<Progress>().portalOpen)
 		{
@@ -238,12 +238,12 @@ public partial class MainChar:BasicSimpleEntity
 
 		if(isPaparazzi) {
 			calculatedSpd *= CharacterStats.pepperSpeedMult;
-			PuppetMaster.gameState = GameState.MENU;
+			PuppetMaster.gameState = GameState.Pause;
 			GameMaster.caller.Call("paparazziPlease");
 		}
 
-		pup.SetUpdate(BaseUpdate,"baseUpdate",UpdatePhase.PRE_UPDATE,1000000);
-		pup.SetUpdate(null,"gravityUpdate",UpdatePhase.PRE_UPDATE);
+		pup.SetUpdate(BaseUpdate,"baseUpdate",UpdatePhase.Fixed,1000000);
+		pup.SetUpdate(null,"gravityUpdate",UpdatePhase.Fixed);
 		pup.WaitToDo(BeginBeginBeginGame,10,"beginbeginbegin");
 
 		anim.AnimationCompleted = ChangeNormalStance;
@@ -269,7 +269,7 @@ public partial class MainChar:BasicSimpleEntity
 	void Electrocuted()
 	{
 		pup.SetUpdate(null,"mainUpdate");
-		pup.SetUpdate(null,"baseUpdate",UpdatePhase.PRE_UPDATE,1000000);
+		pup.SetUpdate(null,"baseUpdate",UpdatePhase.Fixed,1000000);
 		playAnim("launchElectrocuted",true);
 		pup.WaitToDo(Electrocuted2,30);
 		// Electrocution delays the game start to 40 frames, replacing the 10-frame wait scheduled
@@ -280,9 +280,9 @@ public partial class MainChar:BasicSimpleEntity
 
 	void Electrocuted2()
 	{
-		PuppetMaster.gameState = GameState.PLAYING;
+		PuppetMaster.gameState = GameState.Play;
 		OnHurt(false);
-		pup.SetUpdate(null,"baseUpdate",UpdatePhase.PRE_UPDATE,1000000);
+		pup.SetUpdate(null,"baseUpdate",UpdatePhase.Fixed,1000000);
 		pup.SetUpdate(update,"mainUpdate");
 	}
 

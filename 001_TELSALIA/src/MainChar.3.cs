@@ -125,7 +125,7 @@ public partial class MainChar : BasicSimpleEntity
             Puppet.instantiate("MainCharEffects/SplurtBoucaneHitGround", transform.position + new Vector3(0f, -40f, -150f));
         }
 
-        pup.SetUpdate(HurtUpdate, "displayUpdate", UpdatePhase.Early, 0);
+        pup.SetUpdate(HurtUpdate, "displayUpdate", UpdatePhase.Update, 0);
 
     }
 
@@ -216,7 +216,7 @@ public partial class MainChar : BasicSimpleEntity
         pup.SetUpdate(speedUpdate, "SpeedUpdate", UpdatePhase.Late, 0);
         pup.SetUpdate(BaseUpdate, "baseUpdate", UpdatePhase.Late, 0);
         // Passing null stops the gravity update.
-        pup.SetUpdate(null, ntag: "gravityUpdate");
+        pup.SetUpdate(null, tag: "gravityUpdate");
         initx = x;
         AudioController.SetCategoryVolume("BGM", 1f);
         AudioObject resultMusic = AudioController.PlayMusic("gameplay1", 1f, 0f);
@@ -229,7 +229,7 @@ public partial class MainChar : BasicSimpleEntity
 
         // Watches for a stalled run. It is set on the static Game puppet so that it keeps running
         // apart from pup.
-        PuppetMaster.GetStaticPuppet(GameState.Game).SetUpdate(BeSureLa, "BeSure", UpdatePhase.Early, 0);
+        PuppetMaster.GetStaticPuppet(GameState.Play).SetUpdate(BeSureLa, "BeSure", UpdatePhase.Update, 0);
         if (isLaunching)
         {
             MissionMaster2.Call("launch");
@@ -414,7 +414,7 @@ public partial class MainChar : BasicSimpleEntity
                 {
                     Master.caller.Call("badStomp");
                 }
-                PuppetMaster.GetStaticPuppet(GameState.Menus).SetLimitedUpdate(checkIfCanStompLater, ntag: "checkStompLater", maxCalls: 5);
+                PuppetMaster.GetStaticPuppet(GameState.Play).SetLimitedUpdate(checkIfCanStompLater, tag: "checkStompLater", numFrames: 5);
             }
         }
     }
@@ -530,7 +530,7 @@ public partial class MainChar : BasicSimpleEntity
             }
             pup.WaitToDo(BeginSustain, 5, "beginSustain");
             pup.WaitToDo(Unclick, 75, "unholdbackStomp", UpdatePhase.Late, -10000);
-            pup.SetUpdate(rotateForDive, "rotateForDive", UpdatePhase.Early, 0);
+            pup.SetUpdate(rotateForDive, "rotateForDive", UpdatePhase.Update, 0);
 
             playAnim("stompHold");
         }
@@ -580,7 +580,7 @@ public partial class MainChar : BasicSimpleEntity
         touchedGround = false;
         stomping = true;
         vY *= .8f;
-        pup.SetUpdate(HoldBackStomp, "holdBackStomp", UpdatePhase.Early, 0);
+        pup.SetUpdate(HoldBackStomp, "holdBackStomp", UpdatePhase.Update, 0);
     }
 
     void HoldBackStomp()
@@ -604,8 +604,8 @@ public partial class MainChar : BasicSimpleEntity
         {
             playAnim("stompHold");
             myTrans.rotation = new Quaternion();
-            pup.SetUpdate(null, ntag: "rotateForDive");
-            pup.SetUpdate(null, ntag: "holdBackStomp");
+            pup.SetUpdate(null, tag: "rotateForDive");
+            pup.SetUpdate(null, tag: "holdBackStomp");
         }
     }
 
@@ -632,8 +632,8 @@ public partial class MainChar : BasicSimpleEntity
             flyAud = null;
         }
 
-        pup.SetUpdate(null, ntag: "rotateForDive");
-        pup.SetUpdate(null, ntag: "holdBackStomp");
+        pup.SetUpdate(null, tag: "rotateForDive");
+        pup.SetUpdate(null, tag: "holdBackStomp");
         pup.CancelWaitToDo("beginSustain");
         pup.CancelWaitToDo("unholdbackStomp");
         pup.CancelWaitToDo("holdBack2");
@@ -808,7 +808,7 @@ public partial class MainChar : BasicSimpleEntity
         grabMeIfNothing.transform.position = npos;
 
         hookVisual.HookTo(grabMeIfNothing, false);
-        stopVerticalFor();
+        stopVerticalFor(100000);
         vY = 0;
         hookEnem = null;
         hookSpeedMagnitude = 5;
@@ -835,14 +835,14 @@ public partial class MainChar : BasicSimpleEntity
     }
     void hookToEnemy2(BasicEnemy enem)
     {
-        stopVerticalFor();
+        stopVerticalFor(100000);
         vY = 0;
         JuiceExplosion();
         hookSpeedMagnitude = 5;
         pup.Tween("hookTween", DOTween.To(() => hookSpeedMagnitude, x => { hookSpeedMagnitude = x; }, 100, .28f).SetEase(Ease.InQuad));
         // Uses the Normal phase with a very low order value. hookToGround uses the Late phase
         // instead.
-        pup.SetUpdate(updateHook, "hookUpdate", UpdatePhase.Normal, -100000000);
+        pup.SetUpdate(updateHook, "hookUpdate", UpdatePhase.Update, -100000000);
     }
 
     /// <summary>

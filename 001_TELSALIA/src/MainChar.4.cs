@@ -319,7 +319,7 @@ public partial class MainChar : BasicSimpleEntity
 			// pending.
 			pup.GetWaitToDo("quitSpecial").time += 30f;
 		}
-		receiveCashBag(basicSimpleEntity.transform, GummyStats.pricklyCash);
+		receiveCashBag(basicSimpleEntity.transform, GummyStats.pricklyCash, Vector3.zero);
 		basicSimpleEntity.GetComponent<PricklyCash>().GetDestroyed();
 	}
 
@@ -490,7 +490,7 @@ public partial class MainChar : BasicSimpleEntity
 	private void resumeVertical()
 	{
 		pup.SetUpdate(update, "mainUpdate");
-		pup.SetUpdate(currentState.OnUpdate, "currentUpdate", UpdatePhase.UPDATE);
+		pup.SetUpdate(currentState.OnUpdate, "currentUpdate", UpdatePhase.Update);
 	}
 
 	private void endOfRound(string reason)
@@ -545,7 +545,7 @@ public partial class MainChar : BasicSimpleEntity
 			{
 				CakePartManager.currentManager.fixedUpdate();
 			}
-		}, "justToBeSure", GameState.None, 0, UpdatePhase.FIXEDUPDATE);
+		}, "justToBeSure", GameState.Player1, 0, UpdatePhase.Fixed);
 		if (reason != "rift")
 		{
 			base.transform.rotation = Quaternion.Euler(Vector3.zero);
@@ -802,7 +802,7 @@ public partial class MainChar : BasicSimpleEntity
 		{
 			x = willRebound;
 			rebounded = true;
-			SlamIntoDoor();
+			SlamIntoDoor(false);
 		}
 	}
 

@@ -70,16 +70,16 @@ public partial class MainChar : BasicSimpleEntity
 		// time.
 		if(finished2)
 		{
-			pup.SetUpdate(speedUpdate2, "SpeedUpdate", UpdatePhase.UpdateLo);
+			pup.SetUpdate(speedUpdate2, "SpeedUpdate", UpdatePhase.Fixed);
 
 		}else{
 
-			pup.SetUpdate(speedUpdate, "SpeedUpdate", UpdatePhase.UpdateLo);
+			pup.SetUpdate(speedUpdate, "SpeedUpdate", UpdatePhase.Fixed);
 		}
 
 		PuppetMaster.SetUpdate(null, "justToBeSure");
 
-		pup.SetUpdate(BaseUpdate, "baseUpdate", UpdatePhase.UpdateLo);
+		pup.SetUpdate(BaseUpdate, "baseUpdate", UpdatePhase.Fixed);
 		
 		pup.SetUpdate(null, "gravityUpdate");
 		

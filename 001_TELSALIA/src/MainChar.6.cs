@@ -715,7 +715,7 @@ public partial class MainChar : BasicSimpleEntity {
 		// particle system's duration.
 		spr.color = new Color(0.33f, 0.33f, 0.33f);
 		pup.Tween("BurnFade", DOTweenExtensions.DOSpriteColor(spr, Color.white, boucaneAfterBurn.duration).SetEase(Ease.OutSine));
-		pup.SetUpdate(checkParticleBoucaneAfterBurnOver, "waitTillNoMoreParticlesBoucane", UpdatePhase.LATEUPDATE);
+		pup.SetUpdate(checkParticleBoucaneAfterBurnOver, "waitTillNoMoreParticlesBoucane", UpdatePhase.Late);
 	}
 	
 	public void activateBoucaneFinishSlide() {

@@ -19,7 +19,7 @@ public partial class MainChar : BasicSimpleEntity
             this.pup.WaitToDo(delegate
             {
                 this.SpawnNotificationNewMissions();
-            }, 20, null, UpdatePhase.early, 0);
+            }, 20, null, UpdatePhase.Update, 0);
         }
     }
 
@@ -109,7 +109,7 @@ public partial class MainChar : BasicSimpleEntity
                 this.EndRift();
                 this.pup.CancelUpdate("checkRift");
             }
-        }, "checkRift", UpdatePhase.normal, 0);
+        }, "checkRift", UpdatePhase.Update, 0);
     }
 
     internal void CheckIfFinishedOnDoor()
@@ -177,7 +177,7 @@ public partial class MainChar : BasicSimpleEntity
             this.pup.WaitToDo(delegate
             {
                 this.endOfRound("rift");
-            }, 50, "spacakestai", UpdatePhase.early, 0);
+            }, 50, "spacakestai", UpdatePhase.Update, 0);
         }
         if (!this.isDead)
         {
@@ -186,7 +186,7 @@ public partial class MainChar : BasicSimpleEntity
         this.pup.WaitToDo(delegate
         {
             this.endOfRound("doorEnd");
-        }, 50, "spacakestai", UpdatePhase.early, 0);
+        }, 50, "spacakestai", UpdatePhase.Update, 0);
         this.pup.CancelWaitToDo("CompileRun");
     }
 }

@@ -362,7 +362,7 @@ public partial class MainChar : BasicSimpleEntity
 	private float initx;
 	
 	private bool ropePhase1 												= true;
-	private GameState previousState 										= GameState.Playing;
+	private GameState previousState 										= GameState.Play;
 	public bool isLaunching 												= true;
 	
 	
@@ -680,7 +680,7 @@ public partial class MainChar : BasicSimpleEntity
 		
 		// timeTimeScale is scaled so that one frame at 60 fps (0.016666 s) with timeScale 1 gives
 		// 1.
-		GameMaster.allPlaysPuppet.SetUpdate(()=>{GameHelper.timeTimeScale = tm.timeScale*Time.smoothDeltaTime/0.016666f;},"resetTimtimeScale",UpdatePhase.PRE, 1000000000);
+		GameMaster.allPlaysPuppet.SetUpdate(()=>{GameHelper.timeTimeScale = tm.timeScale*Time.smoothDeltaTime/0.016666f;},"resetTimtimeScale",UpdatePhase.Fixed, 1000000000);
 		
 		
 		SpawnFairies();
@@ -788,11 +788,11 @@ public partial class MainChar : BasicSimpleEntity
 		ropeHook.gameObject.SetActive(true);
 		
 		
-		pup.SetUpdate(UpdateRope,"updateRope",UpdatePhase.LATE);
+		pup.SetUpdate(UpdateRope,"updateRope",UpdatePhase.Late);
 		pup.WaitToDo(()=>
 		{
 			// Mouse input for the fling is registered only after a short wait.
-			pup.RegisterControl(InputPhase.Down, ControllerButton.Mouse0, OnMouseDownFling,"fling");
+			pup.RegisterControl(InputPhase.ButtonDown, ControllerButton.MOUSE, OnMouseDownFling,"fling");
 		},20);
 	}
 	
@@ -800,7 +800,7 @@ public partial class MainChar : BasicSimpleEntity
 	{
 		if ( rope == null)
 		{
-			pup.SetUpdate(null,"updateRope",UpdatePhase.LATE);
+			pup.SetUpdate(null,"updateRope",UpdatePhase.Late);
 			return;
 		}
 		
@@ -831,7 +831,7 @@ public partial class MainChar : BasicSimpleEntity
 		AudioController.Play("BB3_SFX_Cable_Stretch");
 		
 		pup.SetUpdate(MouseDownFlingUpdate,"mouseDownFlingUpdate");
-		pup.RegisterControl(InputPhase.Up, ControllerButton.Mouse0, OnMouseReleaseFling,"fling");
+		pup.RegisterControl(InputPhase.ButtonUp, ControllerButton.MOUSE, OnMouseReleaseFling,"fling");
 	}
 	
 	private void OnMouseReleaseFling()
@@ -841,7 +841,7 @@ public partial class MainChar : BasicSimpleEntity
 		if ( diffPosLaunch.magnitude < 100 )
 		{
 			pup.SetUpdate(returnToOrigin,"mouseDownFlingUpdate");
-			pup.RegisterControl(InputPhase.Down, ControllerButton.Mouse0, OnMouseDownFling,"fling");
+			pup.RegisterControl(InputPhase.ButtonDown, ControllerButton.MOUSE, OnMouseDownFling,"fling");
 			
 			playAnim("prepareToLaunch");
 			

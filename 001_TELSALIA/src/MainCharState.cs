@@ -40,7 +40,7 @@ public class MainCharState
             MainCharState.pup.WaitToDo(delegate
             {
                 MissionMaster2.Call("inSpecial");
-            }, 1, "delayedInSpecialForMission", UpdatePhase.early, 0);
+            }, 1, "delayedInSpecialForMission", UpdatePhase.Update, 0);
         }
         MainCharState.lastState = this;
         this.OnStart();
@@ -121,7 +121,7 @@ public class MainCharState
         MainCharState.pup.WaitToDo(delegate
         {
             MainCharState.myChar.transform.rotation = Quaternion.Euler(Vector3.zero);
-        }, 1, "setRotationZeroOnNewMainCharState", UpdatePhase.early, 0);
+        }, 1, "setRotationZeroOnNewMainCharState", UpdatePhase.Update, 0);
         MainCharState.myChar.stomping = false;
         MainCharState.myChar.col.radius = MainCharState.myChar.originalRadius;
         MainCharState.myChar.attackedSomeone = false;
@@ -129,14 +129,14 @@ public class MainCharState
         MainCharState.myChar.myColl.offset = Vector2.zero;
         // Reusing the "currentUpdate" key replaces the previous state's update, so only one
         // state's OnUpdate runs.
-        MainCharState.pup.SetUpdate(new System.Action(this.OnUpdate), "currentUpdate", UpdatePhase.early, 0);
+        MainCharState.pup.SetUpdate(new System.Action(this.OnUpdate), "currentUpdate", UpdatePhase.Update, 0);
         MainCharState.pup.CancelWaitToDo("prevVY");
         MainCharState.pup.CancelWaitToDo("showPineRockets");
-        MainCharState.pup.RegisterControl(InputPhase.pressDown, ControllerButton.Mouse0, new System.Action(this.OnClickInside), "click", 30, 15);
+        MainCharState.pup.RegisterControl(InputPhase.ButtonDown, ControllerButton.MOUSE, new System.Action(this.OnClickInside), "click", 30, 15);
         // Only these two types react to releasing the button.
         if (MainCharState.myChar.isPollo || MainCharState.myChar.isBeast)
         {
-            MainCharState.pup.RegisterControl(InputPhase.pressUp, ControllerButton.Mouse0, new System.Action(MainCharState.myChar.Unclick), "unclick", 30, 15);
+            MainCharState.pup.RegisterControl(InputPhase.ButtonUp, ControllerButton.MOUSE, new System.Action(MainCharState.myChar.Unclick), "unclick", 30, 15);
         }
         if (MainCharState.myChar.shadow)
         {
@@ -219,7 +219,7 @@ public class MainCharState
         MainCharState.pup.WaitToDo(delegate
         {
             MainCharState.canControl = true;
-        }, frames, "cannotControl", UpdatePhase.early, 0);
+        }, frames, "cannotControl", UpdatePhase.Update, 0);
     }
 
     public virtual void Success()

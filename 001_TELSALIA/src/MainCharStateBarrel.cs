@@ -80,14 +80,14 @@ public class MainCharStateBarrel : MainCharState
         MainCharState.pup.WaitToDo(delegate
         {
             MainCharState.myChar.vY = finalVY;
-        }, 1, null, UpdatePhase.early, 0);
+        }, 1, null, UpdatePhase.Update, 0);
         this.SpawnBarrel(1);
         this.SpawnBarrel(2);
         GameHelper.instance.spawnParticles(MainCharState.myChar, "enemies/02_particles/BarrelPart", 0f, 0f, 0f, 12f, false, 0f);
         MainCharState.pup.WaitToDo(delegate
         {
             Puppet.instantiate("enemies/02_particles/BarrelPartGummy", MainCharState.myChar.transform.position, null).GetComponent<EnemyVictim>().Start2(false, true, false, false);
-        }, 2, null, UpdatePhase.early, 0);
+        }, 2, null, UpdatePhase.Update, 0);
         MainCharState.myChar.repositionCam(new Vector2(MainCharState.myChar.defaultCamPos.x, 300f), 0.5f, DG.Tweening.Ease.OutQuad, 1.70158f, false);
         if (!SaveObject.Get<Progress>().isCorruptedCopsUnlocked && !GameMaster.playerStats.specialEvents.Contains(SpecialEvent.FirstBarrelHit))
         {
@@ -95,11 +95,11 @@ public class MainCharStateBarrel : MainCharState
             MainCharState.pup.WaitToDo(delegate
             {
                 UI.GetPage("pop_tutoBarrel", true).Show(false, false);
-            }, 15, null, UpdatePhase.early, 0);
+            }, 15, null, UpdatePhase.Update, 0);
             MainCharState.pup.WaitToDo(delegate
             {
                 MainCharState.myChar.GetStar("FirstBarrelHit", 0);
-            }, 20, null, UpdatePhase.early, 0);
+            }, 20, null, UpdatePhase.Update, 0);
         }
     }
 
@@ -124,7 +124,7 @@ public class MainCharStateBarrel : MainCharState
             {
                 // The golden flag is set one frame late, after the barrel's own setup.
                 component.lastBarrel = true;
-            }, 1, "YepLastBarrel", UpdatePhase.early, 0);
+            }, 1, "YepLastBarrel", UpdatePhase.Update, 0);
         }
         else
         {
@@ -233,7 +233,7 @@ public class MainCharStateBarrel : MainCharState
         MainCharState.pup.WaitToDo(delegate
         {
             this.startCameraFollow();
-        }, (int)(60f * d), "cameramanFollow", UpdatePhase.early, 0);
+        }, (int)(60f * d), "cameramanFollow", UpdatePhase.Update, 0);
         this.barrels.RemoveAt(0);
         // The speed to take back is the shot's x minus the help earned from the shot powers so
         // far, and never below 0.
@@ -253,11 +253,11 @@ public class MainCharStateBarrel : MainCharState
         GameHelper.instance.spawnParticles(MainCharState.myChar, "enemies/02_particles/BarrelSinglePart", 0f, 0f, -(this.dir.x * 0.5f), 0f, true, 0f);
         // Slowing starts after 22 frames. justShot is cleared at 22 + 13 = 35, or earlier by
         // stopShoot.
-        MainCharState.pup.WaitToDo(new System.Action(this.stopShoot), this.timeBeforeSlowing, "endMode", UpdatePhase.early, 0);
+        MainCharState.pup.WaitToDo(new System.Action(this.stopShoot), this.timeBeforeSlowing, "endMode", UpdatePhase.Update, 0);
         MainCharState.pup.WaitToDo(delegate
         {
             this.justShot = false;
-        }, this.timeBeforeSlowing + (int)((float)this.slowingSpan * 0.5f), "justShot", UpdatePhase.early, 0);
+        }, this.timeBeforeSlowing + (int)((float)this.slowingSpan * 0.5f), "justShot", UpdatePhase.Update, 0);
         GameMaster.caller.Call("LaunchFromBarrel", new object[0]);
     }
 
@@ -298,14 +298,14 @@ public class MainCharStateBarrel : MainCharState
         MainCharState.pup.WaitToDo(delegate
         {
             this.startCameraFollow();
-        }, (int)(60f * d), "cameramanFollow", UpdatePhase.early, 0);
+        }, (int)(60f * d), "cameramanFollow", UpdatePhase.Update, 0);
         MainCharState.myChar.Kickback(-300f, 0.04f, d, 0.18f, DG.Tweening.Ease.OutCubic, DG.Tweening.Ease.InOutQuad);
         this.lastShotPower = 1f;
         this.totalSpeedToRemove = (this.remainingSpeedToRemove = this.calcSpdToRemove());
         MainCharState.myChar.vY = this.dir.y;
         MainCharState.myChar.generalSpeed += this.dir.x;
         GameHelper.instance.spawnParticles(MainCharState.myChar, "enemies/02_particles/BarrelSingleGoldenPart", 0f, 0f, -(this.dir.x * 0.33f), -8f, true, 0f);
-        MainCharState.pup.WaitToDo(new System.Action(this.stopShoot), this.timeBeforeSlowing, "endMode", UpdatePhase.early, 0);
+        MainCharState.pup.WaitToDo(new System.Action(this.stopShoot), this.timeBeforeSlowing, "endMode", UpdatePhase.Update, 0);
         MainCharState.myChar.immune = true;
         MainCharState.myChar.activateBoucaneAfterBurn();
         if (SaveObject.Get<Progress>().timeAttackOpen)
@@ -326,9 +326,9 @@ public class MainCharStateBarrel : MainCharState
         // The speed is taken back in equal steps over slowingSpan - 1 frames, with slowingSpan as
         // the divisor. Taking back 26 over 26 frames removes 1 per frame, 25 in total; the rest is
         // left in remainingSpeedToRemove for OnFinish.
-        MainCharState.pup.SetLimitedUpdate(new System.Action(this.stopShootUpdate), "updateStop", this.slowingSpan - 1, UpdatePhase.normal, 0);
-        MainCharState.pup.SetUpdate(new System.Action(this.increaseGravity), "increasedGravity", UpdatePhase.normal, 0);
-        MainCharState.pup.WaitToDo(new System.Action(this.endMode), this.slowingSpan - 1, "endMode", UpdatePhase.early, 0);
+        MainCharState.pup.SetLimitedUpdate(new System.Action(this.stopShootUpdate), "updateStop", this.slowingSpan - 1, UpdatePhase.Update, 0);
+        MainCharState.pup.SetUpdate(new System.Action(this.increaseGravity), "increasedGravity", UpdatePhase.Update, 0);
+        MainCharState.pup.WaitToDo(new System.Action(this.endMode), this.slowingSpan - 1, "endMode", UpdatePhase.Update, 0);
     }
 
     private void increaseGravity()
@@ -350,7 +350,7 @@ public class MainCharStateBarrel : MainCharState
         MainCharState.pup.WaitToDo(delegate
         {
             MainCharState.myChar.immune = false;
-        }, 5, null, UpdatePhase.early, 0);
+        }, 5, null, UpdatePhase.Update, 0);
         MainCharState.myChar.stomping = false;
         this.endThisShoot = true;
     }
@@ -406,7 +406,7 @@ public class MainCharStateBarrel : MainCharState
             MainCharState.pup.WaitToDo(delegate
             {
                 MainCharState.myChar.immune = false;
-            }, 5, null, UpdatePhase.early, 0);
+            }, 5, null, UpdatePhase.Update, 0);
             MainCharState.myChar.immune = true;
         }
         else
@@ -479,7 +479,7 @@ public class MainCharStateBarrel : MainCharState
             MainCharState.pup.WaitToDo(delegate
             {
                 this.lastShoot();
-            }, 17, "justShot", UpdatePhase.early, 0);
+            }, 17, "justShot", UpdatePhase.Update, 0);
         }
     }
 

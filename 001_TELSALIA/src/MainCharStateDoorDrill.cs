@@ -17,7 +17,7 @@ public class MainCharStateDoorDrill : MainCharState {
 		// Speed falls from 50 to 20 over 2 seconds with OutQuint, so most of the slowdown happens
 		// early; completion quits the special.
 		pup.Tween ("drillBoost", DOTween.To (()=> myChar.generalSpeed, x => myChar.generalSpeed = x, 20f, 2f).SetEase (Ease.OutQuint).OnComplete (myChar.QuitSpecial));
-		pup.RegisterControl( InputPhase.Held, ControllerButton.PrimaryAction, GoDown, "click", 30, 15);
+		pup.RegisterControl( InputPhase.Button, ControllerButton.MOUSE, GoDown, "click", 30, 15);
 		pup.Listen("ThroughDoor",myChar.QuitSpecial);
 	}
 	private void GoDown() {

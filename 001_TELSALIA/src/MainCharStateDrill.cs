@@ -87,8 +87,8 @@ public class MainCharStateDrill : MainCharState {
 		OnDoor();
 	}
 	void RegisterControls() {
-		pup.RegisterControl( InputPhase.Held, ControllerButton.PrimaryAction, GoDown, "click", 30, 15);
-		pup.RegisterControl(InputPhase.Started, ControllerButton.PrimaryAction, ClickDown, "clickDown", 30, 15);
+		pup.RegisterControl( InputPhase.Button, ControllerButton.MOUSE, GoDown, "click", 30, 15);
+		pup.RegisterControl(InputPhase.ButtonDown, ControllerButton.MOUSE, ClickDown, "clickDown", 30, 15);
 	}
 	void WormAppears() {
 		worm = Puppet.instantiate ("MainCharEffects/worm", myChar.transform.position).GetComponent<Worm> ();
@@ -283,7 +283,7 @@ public class MainCharStateDrill : MainCharState {
 		GameMaster.caller.CancelListen( "GoldenMoleMissed", Finish );
 		pup.CancelWaitToDo("finishPower");
 		pup.CancelWaitToDo("SpawnNextMole");
-		pup.SetUpdate(null, "moleSpawn", UpdatePhase.LATE);
+		pup.SetUpdate(null, "moleSpawn", UpdatePhase.Late);
 		myChar.canGoUnder = false;
 		myChar.transform.rotation = new Quaternion();
 		MainChar.instance.ResetCenterBurrito(0.3f, Ease.OutQuad);

@@ -46,7 +46,7 @@ public class MainCharStateEnding : MainCharState {
 		MainChar.instance.playAnim ("finishOnGroundSlide",true);
 		MainChar.instance.activateBoucaneFinishSlide();
 		pup.SetUpdate( Slide, "Slide");
-		pup.SetUpdate( myChar.speedUpdate, "SpeedUpdate", UpdatePhase.FIXED, 1);
+		pup.SetUpdate( myChar.speedUpdate, "SpeedUpdate", UpdatePhase.Fixed, 1);
 		AudioController.PauseMusic(2);
 		if (!SaveObject.Get<Progress> ().reachedBag) {
 			GameHelper.instance.portalLoop = AudioController.Play ("BB3_SFX_Portal_Loop");

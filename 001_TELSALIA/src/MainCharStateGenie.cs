@@ -106,8 +106,8 @@ public class MainCharStateGenie : MainCharState {
 	}
 
 	void RegisterControls() {
-		pup.RegisterControl(InputPhase.Up, ControllerButton.Click, GoUp, "click", 30, 15);
-		pup.RegisterControl(InputPhase.Down, ControllerButton.Click, ClickDown, "clickDown", 30, 15);
+		pup.RegisterControl(InputPhase.ButtonUp, ControllerButton.MOUSE, GoUp, "click", 30, 15);
+		pup.RegisterControl(InputPhase.ButtonDown, ControllerButton.MOUSE, ClickDown, "clickDown", 30, 15);
 	}
 
 	void GoUp() {

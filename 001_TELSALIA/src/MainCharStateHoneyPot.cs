@@ -56,7 +56,7 @@ public class MainCharStateHoneyPot : MainCharState
     myChar.transform.parent     			= honeyPotParent;
     // Runs each frame after triggers so that follow, rotation and capture happen after collisions
     // are resolved.
-    pup.SetUpdate(update, "honeyUpdate", UpdatePhase.postTrigger, -6000000);
+    pup.SetUpdate(update, "honeyUpdate", UpdatePhase.Late, -6000000);
     GameMaster.caller.Listen("nextDoor",myChar.QuitSpecial);
     numEnemiesInCollection                      = 0;
     myChar.groundHeightMod                      = -25;
@@ -273,7 +273,7 @@ public class MainCharStateHoneyPot : MainCharState
 	  myChar.UnFocusOnBurrito();
 	}, 17);
       }, powerUpDuration - 3, "specialEffect2");
-      pup.SetUpdate(OnIncreaseSpd, "IncreaseSpd", UpdatePhase.preTrigger);
+      pup.SetUpdate(OnIncreaseSpd, "IncreaseSpd", UpdatePhase.Fixed);
       firstTimeHitGround        = true;
     }
     // Each landing keeps a quarter of the fall speed as an upward bounce.

@@ -145,7 +145,7 @@ public class MainCharStateInfiniteStomp : MainCharState
 
         if (succeeded)
 			myChar.Kickback(0f, .1f, 0, .9f, Ease.Linear, Ease.OutQuad);
-        GameHelper.instance.spawnParticles(myChar, "enemies/02_particles/HotPepperBalloonPart", rotationWithMainChar: -10, angle: 10);
+        GameHelper.instance.spawnParticles(myChar, "enemies/02_particles/HotPepperBalloonPart");
 
         GameMaster.caller.CancelListen("GummyStompGoalEscaped", OnGummyStompGoalEscaped);
 

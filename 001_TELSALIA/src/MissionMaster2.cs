@@ -226,7 +226,7 @@ public class MissionMaster2 {
 
 			maxGroups[mis.group] = mis.level;
 
-			var trueScore = mis.level;
+			float trueScore = mis.level;
 			// Jitter is within ±0.1, so it only reorders missions of equal level; with
 			// forceNoIgnore the level is dropped and the choice becomes random.
 			if(trueScore < score) {

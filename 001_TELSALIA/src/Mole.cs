@@ -49,7 +49,7 @@ public class Mole : BasicEnemy {
 
         transform.parent = null;
 
-        init2();
+        init2(1);
 
         pup.CancelListen("doorCovered", pup.Pool);
     }

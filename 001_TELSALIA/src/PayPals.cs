@@ -44,7 +44,7 @@ public class PayPals : Fairy
     void OnCall()
     {
         thePal.parent = transform;
-        PuppetMaster.GetStaticPuppet(GameState.ALL).WaitToDo(Step2Call, 15);
+        PuppetMaster.GetStaticPuppet(GameState.Player1).WaitToDo(Step2Call, 15);
     }
 
     void Step2Call()
@@ -66,8 +66,8 @@ public class PayPals : Fairy
         lastPos = transform.position;
         // Scales to 3 in 0.3 s, then to 2 while moving. distance tracks the scale, e.g.
         // firstDistance 20 at scale 3 gives 60.
-        PuppetMaster.GetStaticPuppet(GameState.ALL).Tween("tween2", transform.DOScale(new Vector3(3, 3, 1), 0.3f).SetEase(Ease.OutBack).OnUpdate(() => distance = firstDistance * transform.localScale.x));
-        PuppetMaster.GetStaticPuppet(GameState.ALL).Tween("tween",
+        PuppetMaster.GetStaticPuppet(GameState.Player1).Tween("tween2", transform.DOScale(new Vector3(3, 3, 1), 0.3f).SetEase(Ease.OutBack).OnUpdate(() => distance = firstDistance * transform.localScale.x));
+        PuppetMaster.GetStaticPuppet(GameState.Player1).Tween("tween",
             transform.DOMove(UI.Get("timedDoubleCard").transform.position + new Vector3(0f, 0f, -70f), 0.5f).OnComplete(fajitaAtDestination).SetDelay(0.3f).SetEase(Ease.InBack),
             transform.DOScale(new Vector3(2, 2, 1), 0.5f).SetEase(Ease.InOutSine).SetDelay(0.3f).OnUpdate(() => distance = firstDistance * transform.localScale.x));
         thePal.gameObject.layer = 5;

@@ -52,7 +52,7 @@ public class Pinata : Fairy
         // fix depth
         gameObject.layer = 5;
         transform.Translate(0f, 0f, -100f);
-        PuppetMaster.GetStaticPuppet(GameState.ALL).WaitToDo(delegate
+        PuppetMaster.GetStaticPuppet(GameState.Player1).WaitToDo(delegate
         {
             pup.SetUpdate(null, "mainUpdate");
         }, 15);

@@ -468,7 +468,7 @@ public class PinataCard : UIButton
 		long[] ar =  ShopStats.chestCash[(int)SaveObject.Get<Progress>().chestLevel];
 		string[] ga =  ShopStats.chestGraph[(int)SaveObject.Get<Progress>().chestLevel];
 
-		long cash = ar[Mathf.Clamp(p, 0, ar.Length - 1)] * FPI.moneyMultWithNewGame;
+		long cash = (long)(ar[Mathf.Clamp(p, 0, ar.Length - 1)] * FPI.moneyMultWithNewGame);
 		string graph = ga[Mathf.Clamp(p, 0, ga.Length - 1)];
 
 		Progress pro = SaveObject.Get<Progress>();

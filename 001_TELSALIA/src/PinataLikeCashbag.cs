@@ -35,7 +35,7 @@ public class PinataLikeCashbag : CashBag {
 				GameHelper.instance.canFinish = true;
 				GameMaster.caller.Call("canFinish");
 			}
-		}, 80, updatePhase: UpdatePhase.LateUpdate);
+		}, 80, phase: UpdatePhase.Late);
 		#endregion
 	}
 

@@ -29,7 +29,7 @@ public class PortalGraphic : Base
 
 				}
 				GameHelper.instance.portalLoop=AudioController.Play("BB3_SFX_Portal_Loop");
-			},5,null,UpdatePhase.LateUpdate);
+			},5,null,UpdatePhase.Late);
 			Open();
 		}
 		else{
@@ -43,13 +43,13 @@ public class PortalGraphic : Base
 					bag.GetComponent<Collider2D>().enabled=false;
 					gameObject.SetActive(true);
 					target=GAFPortal.transform.position;
-					pup.WaitToDo(GetThrown0,40,null,UpdatePhase.LateUpdate);
-					pup.WaitToDo(GetThrown,60,null,UpdatePhase.LateUpdate);
+					pup.WaitToDo(GetThrown0,40,null,UpdatePhase.Late);
+					pup.WaitToDo(GetThrown,60,null,UpdatePhase.Late);
 					GAFPortal.transform.position=new Vector3(10000,10000,10000);
 					GAFPortal.gotoAndStop("closedSlow");
 					pup.WaitToDo(delegate() {
 						GAFPortal.clip.stop();
-					},1,null,UpdatePhase.LateUpdate);
+					},1,null,UpdatePhase.Late);
 				}
 				else{
 					GAFPortal.gotoAndPlay("closedSlow");
@@ -67,7 +67,7 @@ public class PortalGraphic : Base
 						}
 						
 					}
-				},5,null,UpdatePhase.LateUpdate);
+				},5,null,UpdatePhase.Late);
 			}
 			// A portal that never opened removes itself when a new game begins.
 			GameMaster.caller.Listen("BeginBeginGame",DestroyMe);

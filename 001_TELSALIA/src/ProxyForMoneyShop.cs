@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using KongregateAPI;
 
 /// <summary>
 /// Shop card that copies the look, texts and state of whichever ShopItem or BuyWithMoneyButton in
@@ -281,7 +280,7 @@ public class ProxyForMoneyShop : UIButton
         int area = (int)((transform.position.x + 400) * 0.015f);
         if (!isFlash)
         {
-            PuppetMaster.WaitToDo(() => { FPI.inst.CardFlip2(this, true); }, area, null, GameState.Gameplay, 0, UpdatePhase.Update);
+            PuppetMaster.WaitToDo(() => { FPI.inst.CardFlip2(this, true); }, area, null, GameState.Player1, 0, UpdatePhase.Update);
         }
     }
 
@@ -329,7 +328,7 @@ public class ProxyForMoneyShop : UIButton
                 price.transform.parent.parent.gameObject.SetActive(true);
                 // Shown again one tick later as well, as the card may be switched off again in
                 // between.
-                PuppetMaster.WaitToDo(() => { gameObject.SetActive(true); }, 0, null, GameState.Gameplay, 0, UpdatePhase.Update);
+                PuppetMaster.WaitToDo(() => { gameObject.SetActive(true); }, 0, null, GameState.Player1, 0, UpdatePhase.Update);
             }
             buttonSprite.SetSprite(toProxy.GetComponent<tk2dSprite>().CurrentSprite.name);
             mainSprite.SetSprite(toProxy.FindChild("graph").GetComponent<tk2dSprite>().CurrentSprite.name);
@@ -351,8 +350,8 @@ public class ProxyForMoneyShop : UIButton
                         try { title.GetComponent<TextMesh>().text = toProxy.FindChild("title").GetComponent<TextMesh>().text; }
                         catch { title.GetComponent<TextMesh>().text = toProxy.FindChild("title").GetComponent<tk2dTextMesh>().text; }
                     }
-                }, 0, null, GameState.Gameplay, 0, UpdatePhase.Update);
-            }, 1, null, GameState.Gameplay, 0, UpdatePhase.Update);
+                }, 0, null, GameState.Player1, 0, UpdatePhase.Update);
+            }, 1, null, GameState.Player1, 0, UpdatePhase.Update);
 
             PuppetMaster.WaitToDo(() => {
                 if (toProxy == null)
@@ -367,13 +366,13 @@ public class ProxyForMoneyShop : UIButton
                     try { description.GetComponent<TextMesh>().text = toProxy.FindChild("description").GetComponent<TextMesh>().text; }
                     catch { description.GetComponent<TextMesh>().text = toProxy.FindChild("description").GetComponent<tk2dTextMesh>().text; }
                 }
-                }, 0, null, GameState.Gameplay, 0, UpdatePhase.Update);
-            }, 1, null, GameState.Gameplay, 0, UpdatePhase.Update);
+                }, 0, null, GameState.Player1, 0, UpdatePhase.Update);
+            }, 1, null, GameState.Player1, 0, UpdatePhase.Update);
             // Dynamic font mode takes its color from CustomColorIfForeign in UpdateColor2, two
             // ticks later.
             if (I2.Loc.Localize.nowNeedsDynamic)
             {
-                PuppetMaster.WaitToDo(UpdateColor2, 2, null, GameState.Gameplay, 0, UpdatePhase.Update);
+                PuppetMaster.WaitToDo(UpdateColor2, 2, null, GameState.Player1, 0, UpdatePhase.Update);
             }
             else
             {

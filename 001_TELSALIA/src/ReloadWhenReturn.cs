@@ -19,7 +19,7 @@ public class ReloadWhenReturn : MonoBehaviour
             {
                 gameObject.SetActive(true);
             }
-            ,1, null, GameState.Gameplay, 0, UpdatePhase.Update);
+            ,1, null, GameState.Player1, 0, UpdatePhase.Update);
 
            
         }

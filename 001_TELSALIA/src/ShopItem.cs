@@ -307,7 +307,7 @@ public class ShopItem : MonoBehaviour {
 		if (!string.IsNullOrEmpty(spriteDefinition)) {
 			// The refresh is deferred through PuppetMaster.WaitToDo rather than run inside
 			// OnEnable.
-			PuppetMaster.WaitToDo(UpdateMe);
+			PuppetMaster.WaitToDo(UpdateMe, 0);
 		}
 	}
 	void NotEnoughMoney() {

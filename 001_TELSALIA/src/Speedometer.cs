@@ -87,7 +87,7 @@ public class Speedometer : MonoBehaviour {
 	}
 
 	protected void Update() {
-		if (PuppetMaster.gameState == GameState.pause) {
+		if (PuppetMaster.gameState == GameState.Pause) {
 			// This keeps paused time out of timeUnderSpeed.
 			lastUpdate2 = System.DateTime.Now; return;
 		}

@@ -25,7 +25,7 @@ public class StompPuckShow : CashBag {
 				GameHelper.instance.canFinish = true;
 				GameMaster.caller.Call("canFinish");
 			}
-		},40, null, UpdatePhase.Normal);
+		},40, null, UpdatePhase.Update);
 		
 		
 		

@@ -25,7 +25,7 @@ public class Tacorazzi : Fairy {
 			return;
 		}
 		time.FinishTimeScale();
-		PuppetMaster.gameState = GameState.Paused;
+		PuppetMaster.gameState = GameState.Pause;
 		// Clears pending waits and tweens so that the Flash loop cannot fire during the dive.
 		pup.CancelEverything();
 		SaveObject.Get<Progress>().paparazziPepper--;
@@ -43,7 +43,7 @@ public class Tacorazzi : Fairy {
 		AudioController.Play("BB3_SFX_Bomb_Squash");
 		GameObject go = Puppet.instantiate("MainCharEffects/ExplosionTaco", transform.position - new Vector3(0,0,40), null);
 		go.transform.parent = GameHelper.instance.levelContainer;
-		PuppetMaster.gameState = GameState.Normal;
+		PuppetMaster.gameState = GameState.Play;
 		DestroyImmediate(gameObject);
 	}
 	
@@ -69,7 +69,7 @@ public class Tacorazzi : Fairy {
 		Flash();
 		targetToFlash = BasicRingOpponent.inst.GetComponentInChildren<FakeCollider>().transform;
 		
-		pup.SetUpdate(faceTheOpponent, "update2", UpdatePhase.Early);
+		pup.SetUpdate(faceTheOpponent, "update2", UpdatePhase.Update);
 		
 		
 		toFollow = new GameObject().transform;

@@ -79,7 +79,7 @@ public class PuppetMaster : MonoBehaviour {
 	/// Creates the puppet on first use. Unity's null check also catches a puppet destroyed by
 	/// CycleGameplay, so it gets rebuilt. Parenting it under instance keeps it across scene loads.
 	/// </summary>
-	public static Puppet GetStaticPuppet(GameState activeState) {
+	public static Puppet GetStaticPuppet(GameState activeState = GameState.Play) {
 		Puppet pupMaster;
 		if (!staticPuppets.TryGetValue(activeState, out pupMaster) || pupMaster == null) {
 			var obj = new GameObject(activeState + " static puppet");

@@ -24,7 +24,7 @@ public class ShowOnlyIf : MonoBehaviour {
 		// negative.
 		PuppetMaster.WaitToDo (() => { 
 			toShow.SetActive(!((bool)SF.Invoke(fpi,null) == negative));
-		});
+		}, 0);
 	}
 
 }
