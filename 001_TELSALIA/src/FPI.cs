@@ -249,10 +249,10 @@ public class FPI : MonoBehaviour {
 	void StartLanguage (bool force = false)
 	{
 		// Language index -1 or past the table end, or a forced reset, falls back to the system
-		// language. Any language not in the table maps to 0, English.
+		// language ("Italian" picks "Italian (Italy)"). Any language not in the table maps to 0, English.
 		if (SaveObject.Get<Settings>().language == - 1 || SaveObject.Get<Settings>().language >= languages.Length || force)
 		{
-			SaveObject.Get<Settings>().language = Mathf.Max(0, Array.IndexOf(languages, Application.systemLanguage.ToString()));
+			SaveObject.Get<Settings>().language = Mathf.Max(0, Array.FindIndex(languages, l => l.StartsWith(Application.systemLanguage.ToString())));
 		}
 		
 		SetLanguage();
@@ -1523,7 +1523,7 @@ public class FPI : MonoBehaviour {
 		if ((long)SaveObject.Get<Progress>().goldsInChest >= RealTimeClock.chestMax)
 			SaveObject.Get<Progress>().goldsInChest = (long)RealTimeClock.chestMax;
 
-		int mult = 1;
+		long mult = 1;
 
 		if (doubleChest) {
 			mult *= 2;
@@ -3732,9 +3732,8 @@ public class FPI : MonoBehaviour {
 		
 		
 		List<string> unlockedRecipes = keep2.unlockedRecipes;
-		// The inner cast to int makes this integer division, so the result rounds down despite
-		// CeilToInt. Example: 5 pieces keeps 2 and loses 3.
-		int num = Mathf.CeilToInt((int)keep2.recipePieces / 2);
+		// Example: 5 pieces keeps 3 and loses 2.
+		int num = Mathf.CeilToInt((int)keep2.recipePieces / 2f);
 		numRecipesToLose = (int)keep2.recipePieces - num;
 		int candiesTotal = (int)keep2.candiesTotal;
 		bool polloPlayed = keep2.polloPlayed;

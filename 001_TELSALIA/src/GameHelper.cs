@@ -379,7 +379,7 @@ public class GameHelper
 
 			Puppet.preload("enemies/02_particles/BarrelPart", 1, false);
 			Puppet.preload("enemies/02_particles/BarrelPartGummy", 1, false);
-			if(SaveObject.Get<Progress>().activeMods.Contains("jellygelie"))
+			if(SaveObject.Get<Progress>().activeMods.Contains("jellygenie"))
 			{
 				Puppet.preload("enemies/02_particles/GeniePart", 1, false);
 				Puppet.preload("enemies/02_particles/GenieHand", 1, false);

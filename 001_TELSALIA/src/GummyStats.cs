@@ -55,18 +55,15 @@ public class GummyStats
 		}
 	}
 
-	/// <summary>
-	/// Flappy reads the barrel tables using the flappy level, so the _flappy arrays are never read.
-	/// </summary>
 	public static float flappyVertical {
 		get {
-			return _barrelVertical[(int)SaveObject.Get<Progress>().flappy];
+			return _flappyVertical[(int)SaveObject.Get<Progress>().flappy];
 		}
 	}
 
 	public static float flappyHorizontal {
 		get {
-			return _barrelHorizontal[(int)SaveObject.Get<Progress>().flappy];
+			return _flappyHorizontal[(int)SaveObject.Get<Progress>().flappy];
 		}
 	}
 

@@ -97,6 +97,8 @@ public class KongregateGameObject : MonoBehaviour, IStoreListener
 		"t05_candycloner_flash",
 		"t30_everything",
 		"t15_everything_discounted",
+		"t05_doublechest",
+		"t02_doublechest_flash",
 	};
 
     public static bool adsAvailable = true;

@@ -760,9 +760,6 @@ public partial class MainChar : BasicSimpleEntity
 			n++;
 		}
 		
-		// This increment runs every launch, whether or not any helper spawned.
-		MissionMaster2.Increment("buddiesMet",1);
-		
 		MissionMaster2.Set("buddiesLaunch",n);
 	}
 	
@@ -1002,8 +999,7 @@ public partial class MainChar : BasicSimpleEntity
 	{
 		if ( SaveObject.Get<Progress>().timeAttackOpen )
 		{
-			// The stored distance is scaled by 0.01 before placing the marker, e.g. 12000 shows at
-			// 120.
+			// The marker shows the stored distance in hundreds, e.g. 12000 shows 120.
 			if ( SaveObject.Get<Progress>().bestDistanceTA > 500 )
 				PlaceABestDistance((int)(SaveObject.Get<Progress>().bestDistanceTA*0.01f));
 		}
@@ -1046,9 +1042,9 @@ public partial class MainChar : BasicSimpleEntity
 		Vector3 getPos = bestDistanceSymb.transform.localPosition;
 		getPos.y = -606;
 		getPos.z = -100;
-		// This offset is overwritten on the next line; x always equals distance.
+		// This offset is overwritten on the next line; x is the shown distance back in level units.
 		getPos.x += 1000;
-		getPos.x = distance;
+		getPos.x = distance * 100;
 		bestDistanceSymb.transform.localPosition = getPos;
 	}
 	

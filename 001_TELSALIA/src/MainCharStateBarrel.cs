@@ -160,7 +160,7 @@ public class MainCharStateBarrel : MainCharState
         // The mode ends only after the slowdown has finished and the character starts falling.
         if (MainCharState.myChar.vY <= 0f && !this.isLastShoot && !this.inBarrel && this.endThisShoot)
         {
-            GameMaster.caller.Call("UnfreezeBarrelY", new object[0]);
+            GameMaster.caller.Call("UnfreezeBarrelY");
             MainCharState.myChar.QuitSpecial();
         }
         base.OnUpdate();
@@ -258,7 +258,7 @@ public class MainCharStateBarrel : MainCharState
         {
             this.justShot = false;
         }, this.timeBeforeSlowing + (int)((float)this.slowingSpan * 0.5f), "justShot", UpdatePhase.Update, 0);
-        GameMaster.caller.Call("LaunchFromBarrel", new object[0]);
+        GameMaster.caller.Call("LaunchFromBarrel");
     }
 
     private void startCameraFollow()
@@ -371,7 +371,7 @@ public class MainCharStateBarrel : MainCharState
         MainCharState.pup.CancelWaitToDo("justShot");
         MainCharState.pup.CancelWaitToDo("endMode");
         MainCharState.myChar.transform.rotation = default(Quaternion);
-        GameMaster.caller.Call("UnBarrel", new object[0]);
+        GameMaster.caller.Call("UnBarrel");
         // Speed that is not yet taken back is removed on exit, so barrel mode keeps only the
         // earned help.
         MainCharState.myChar.generalSpeed -= Mathf.Max(this.remainingSpeedToRemove, 0f);
@@ -413,7 +413,7 @@ public class MainCharStateBarrel : MainCharState
         {
             this.receiveVerticalBoost(GummyStats.barrelVertical * 0.33f, (float)UnityEngine.Random.Range(27, 30), false, true, 0f);
         }
-        GameMaster.caller.Call("UnfreezeBarrelY", new object[0]);
+        GameMaster.caller.Call("UnfreezeBarrelY");
         MainCharState.myChar.QuitSpecial();
     }
 
@@ -463,7 +463,7 @@ public class MainCharStateBarrel : MainCharState
         barrel.GetComponent<Renderer>().enabled = false;
         barrel.GetComponent<FakeCollider>().enabled = false;
         this.myBarrel = barrel;
-        GameMaster.caller.Call("UnfreezeBarrelY", new object[0]);
+        GameMaster.caller.Call("UnfreezeBarrelY");
         AudioController.Play("BB3_SFX_Barrels_Landing");
         if (barrel.lastBarrel)
         {

@@ -37,6 +37,7 @@ public class ModEntry : MonoBehaviour
         // Answers the "AglitchIsAvailable" query: true when the mod is affordable and not yet
         // owned. A listener is added every time Setup is called.
         Master.caller.ListenEcho("AglitchIsAvailable", returnAvailable);
+        OnEnable();
 
     }
 

@@ -409,9 +409,9 @@ public class NewGamePlusShop : UIPage {
 		} else {
 			if(numAvailableCandies <= 0) {
 				UI.GetPage("pop_confirmNewGamePlus").Show();
-				// The cast makes this integer division, so CeilToInt gets an already floored
-				// value. For example, 7 pieces gives toLose 3 and toKeep 4.
-				int toLose = Mathf.CeilToInt((int)SaveObject.Get<Progress>().recipePieces/2);
+				// toLose is the rounded-up half FPI keeps, so toKeep is the number lost. For example,
+				// 7 pieces gives toLose 4 and toKeep 3.
+				int toLose = Mathf.CeilToInt((int)SaveObject.Get<Progress>().recipePieces/2f);
 				int toKeep = SaveObject.Get<Progress>().recipePieces - toLose;
 				// The label named numToLosePieces is given toKeep.
 				UI.Get<tk2dTextMesh>("numToLosePieces").text = toKeep.ToString();

@@ -4,8 +4,8 @@ using DG.Tweening;
 public class PopChest : Base
 {
 	public Vector3 target;
-	int _pts;
-	public int pts{
+	long _pts;
+	public long pts{
 		set{
 			_pts=value;
 			GetComponentInChildren<tk2dTextMesh>().text=UI.spacify(value);

@@ -54,7 +54,7 @@ public class Progress : MonoBehaviour {
 	public bool isCactusUnlocked;
 	/// <summary>
 	/// These levels are cast to int and used directly as array indices in GummyStats. For example,
-	/// pogo must stay below 8, drill below 6 and flappy below 8.
+	/// pogo must stay below 8, drill below 6 and flappy below 7.
 	/// </summary>
 	public ObscuredInt pogo;
 	public ObscuredInt barrel;
@@ -81,9 +81,6 @@ public class Progress : MonoBehaviour {
 	public bool firstTimeChili;
 	public bool firstTimeMoneyachi;
 
-	/// <summary>
-	/// Not initialised here, unlike the other lists, so it is null until assigned.
-	/// </summary>
 	public List<int> listOfCaughtSpecials;
 
 	public float curOpponentHealth;
@@ -171,9 +168,6 @@ public class Progress : MonoBehaviour {
 	public bool recipesSeen;
 	public bool alreadyLoggedInFacebook;
 
-	/// <summary>
-	/// Not initialised here, so these stay null until assigned.
-	/// </summary>
 	public List<string> unlockedMods;
 	public List<string> activeMods;
 	public bool clickedMissions;

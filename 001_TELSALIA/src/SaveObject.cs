@@ -37,7 +37,12 @@ public static class SaveObject {
 		if (holder) return;
 		holder = new GameObject("SaveObject");
 		UnityEngine.Object.DontDestroyOnLoad(holder);
-		foreach (Type t in saved) live[t] = holder.AddComponent(t);
+		foreach (Type t in saved) {
+			live[t] = holder.AddComponent(t);
+			// As the engine's serializer does, a list left unset starts empty.
+			foreach (FieldInfo f in t.GetFields())
+				if (f.GetValue(live[t]) == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(live[t], Activator.CreateInstance(f.FieldType));
+		}
 		defaults = GetSaveString();
 		initialized = true;
 	}

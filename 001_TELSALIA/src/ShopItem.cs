@@ -61,13 +61,15 @@ public class ShopItem : MonoBehaviour {
 
 		Master.caller.Listen("SaveUpdated", UpdateLinkToSaveObject);
 		Master.caller.Listen("shopUpdated", UpdateMe);
-		Master.caller.Listen("shopUpdatedFromTuto", () => { UpdateMe(true); });
+		Master.caller.Listen("shopUpdatedFromTuto", UpdateLinkToSaveObject);
 		Master.caller.ListenEcho("checkCanBeBought", canBeBoughtCallback);
 		// Items answer both the global query and one scoped to their parent's name, so a single
 		// shop tab can ask whether anything in it is buyable.
 		Master.caller.ListenEcho("checkCanBeBought" + transform.parent.name, canBeBoughtCallback);
 		Master.caller.ListenEcho("checkCanBeBought" + transform.parent.name + "New", isNewCalback);
 		Master.caller.ListenEcho<ShopItem>("getAvailableDiscounts", canBeDiscountedCallback);
+		// A prize card shows the item of its consumable by stat name (PinataCard.ShowConsumable).
+		Master.caller.ListenEcho<ShopItem>(stat, () => this);
 		Master.caller.ListenEcho<Vector2>("checkBoughtAdvancement", OnCheckBought);
 		Master.caller.Listen("ResetOnNewRift", ResetOverclocks);
 		Master.caller.ListenEcho("MustResetOverclock", MustIReset);
@@ -431,6 +433,7 @@ public class ShopItem : MonoBehaviour {
 		}
 		// Discounts are single-use: any purchase clears all of them for this stat.
 		prog.discounts.Remove(stat);
+		MissionMaster2.Check("buffedOut");
 		UpdateMe();
 		AudioController.Play("BB3_SFX_Purchase_Sound");
 		FPI.saveMe = true;
@@ -450,7 +453,6 @@ public class ShopItem : MonoBehaviour {
 		else {
 			FPI.UpdateConsumableDisplay();
 		}
-		MissionMaster2.Check("buffedOut");
 	}
 	public string curDescription {
 		get {
@@ -476,6 +478,13 @@ public class ShopItem : MonoBehaviour {
 		Master.caller.CancelListen("shopUpdated", UpdateMe);
 		Master.caller.CancelListenEcho("checkCanBeBought", canBeBoughtCallback);
 		Master.caller.CancelListenEcho<ShopItem>("getAvailableDiscounts", canBeDiscountedCallback);
+		Master.caller.CancelListen("SaveUpdated", UpdateLinkToSaveObject);
+		Master.caller.CancelListen("shopUpdatedFromTuto", UpdateLinkToSaveObject);
+		Master.caller.CancelListenEcho("checkCanBeBought" + transform.parent.name, canBeBoughtCallback);
+		Master.caller.CancelListenEcho("checkCanBeBought" + transform.parent.name + "New", isNewCalback);
+		Master.caller.CancelListenEcho<Vector2>("checkBoughtAdvancement", OnCheckBought);
+		Master.caller.CancelListen("ResetOnNewRift", ResetOverclocks);
+		Master.caller.CancelListenEcho("MustResetOverclock", MustIReset);
 	}
 	/// <summary>
 	/// Adds one more stacked discount for a product, creating its list on first use.

@@ -163,7 +163,7 @@ public class SpecialSpawner {
 	            else
 	                distForNextSpawn *= 0.75f;
 	        }
-	        else if(type == "miniGame")
+	        else if(type.StartsWith("miniGame"))
 	            distForNextSpawn *= 1.3f;
 
 	        //Evaluate if the distance until next spawn should be increased or not, based on the characters speed

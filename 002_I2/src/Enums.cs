@@ -1,5 +1,6 @@
 // Play is 0: default(GameState) means gameplay. Player1 is always on, Multi uses Puppet.activeStates.
-public enum GameState { Play, PlayAlternative, Player1, Multi, Menu, Pause, EnteringRift }
+// Menu is Play: the menus run their delays on the default (Play) puppet.
+public enum GameState { Play, PlayAlternative, Player1, Multi, Pause, EnteringRift, Menu = Play }
 
 // The passes PuppetMaster runs; None marks "no pass running".
 public enum UpdatePhase { Update, Fixed, Late, None }

@@ -170,9 +170,8 @@ public class Inputs : MonoBehaviour
 					}
 				}
 
-				// Each side contributes 1 when its key is not held, so the difference is nonzero
-				// only when exactly one side is pressed.
-				axes = new Vector2((pos ? 0 : 1) - (neg ? 0 : 1), 0);
+				// RB gives +1 and LB -1 (as the triggers give RT - LT); both or none give 0.
+				axes = new Vector2((pos ? 1 : 0) - (neg ? 1 : 0), 0);
 			}
 			else
 			{
@@ -308,11 +307,13 @@ public class Inputs : MonoBehaviour
 							if ((--inputListen.cooldown) > 0)
 							{
 								try1 = false;
+								// A held key ends the search, so the other keys cannot reset its cooldown.
+								k = 0;
 							}
 							else
 								inputListen.cooldown = inputListen.cooldown < -100 ? inputListen.firstRepeatCooldown : inputListen.repeatCooldown;
 						}
-						else
+						else if (k == 0)
 						{
 							inputListen.cooldown = -1000;
 						}

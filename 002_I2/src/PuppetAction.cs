@@ -117,6 +117,7 @@ public class PuppetLimitedAction : PuppetAction {
 	internal override void Destroy2() {
 		if (destroyed2) return;
 		destroyed2 = true;
+		pup.myUpdates.Remove(this);
 		cache.Push(this);
 	}
 }

@@ -124,8 +124,8 @@ public class PuppetMaster : MonoBehaviour {
 				return null;
 			}
 			var obj = new GameObject(name + " static puppet");
-			obj.transform.parent = instance.transform;
 			staticPuppetsString[name] = pupMaster = obj.AddComponent<Puppet>();
+			obj.transform.parent = instance.transform;
 			if(states.Length > 0) {
 				pupMaster.activeState = GameState.Multi;
 				pupMaster.activeStates = states;
@@ -281,8 +281,9 @@ public class PuppetMaster : MonoBehaviour {
 		var total = tasksO.Count;
 		while (++count < total) {
 			var task = tasksO[count];
-			// Tasks paused, suspended or destroyed before the merge are left out.
-			if (!task.canExec) continue;
+			// Tasks paused, suspended or destroyed before the merge are left out, and their setters
+			// add them again.
+			if (!task.canExec) { task.inList = false; continue; }
 
 			// addedTasks is already sorted, so each search can start from the previous insertion
 			// point.

@@ -89,6 +89,7 @@ public class Puppet : MonoBehaviour
 		GameObject obj = Instantiate( Resources.Load(poolPath) ) as GameObject;
 		Puppet myPuppet = obj.GetComponent<Puppet>();
 		if(!cache.ContainsKey(poolPath)) cache[poolPath] = new Stack<GameObject>();
+		myPuppet.PreparePool(poolPath);
 		myPuppet.Pool();
 	}
 
@@ -152,6 +153,8 @@ public class Puppet : MonoBehaviour
 				obj.transform.position = pos;
 				//keep it clean in hierarchy
 				obj.transform.parent = gameIstantiated;
+				// its Pool pushes it back onto this path's stack
+				if(obj.GetComponent<Puppet>()) obj.GetComponent<Puppet>().PreparePool(poolPath);
 			}
 			catch
 			{
@@ -200,6 +203,7 @@ public class Puppet : MonoBehaviour
 			obj.transform.position = pos;
 			//keep it clean in hierarchy
 			obj.transform.parent = gameIstantiated;
+			if(obj.GetComponent<Puppet>()) obj.GetComponent<Puppet>().PreparePool(name);
 		}
 		else
 		{
@@ -1079,8 +1083,8 @@ public class Puppet : MonoBehaviour
 	}
 }
 /// <summary>
-/// Pooled handle linking an event name to its signal. Delete nulls the signal's action and returns
-/// the handle to a shared stack.
+/// Pooled handle linking an event name to its signal. Delete nulls the signal's action, unless the
+/// signal was cancelled and reused meanwhile, and returns the handle to a shared stack.
 /// </summary>
 class ListenObject
 {
@@ -1088,6 +1092,7 @@ class ListenObject
 	public Puppet pup;
 	Caller gameCaller;
 	public Signal signal;
+	Delegate act;
 
 	private static Stack<ListenObject> cache = new Stack<ListenObject>();
 
@@ -1099,12 +1104,13 @@ class ListenObject
 		else
 			instance = new ListenObject();
 		instance.signal = signal;
+		instance.act = signal.act;
 		instance.listen = toListen;
 		return instance;
 	}
 	internal void Delete()
 	{
-		signal.act = null;
+		if (signal.act == act) signal.act = null;
 		cache.Push(this);
 	}
 }

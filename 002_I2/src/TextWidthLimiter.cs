@@ -115,7 +115,7 @@ public class TextWidthLimiter : MonoBehaviour {
 
 	    int linesCount = 0;
 		foreach (string line in lines) {
-			textMesh.text += wrapLine(line, wantedWidth, maxLines - linesCount);
+			textMesh.text += wrapLine(line, wantedWidth, maxLines == -1 ? -1 : maxLines - linesCount);
             linesCount++;
 
             // -1 means no limit. At the limit, the remaining source lines are dropped and no

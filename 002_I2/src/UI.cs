@@ -415,7 +415,7 @@ public class UI : MonoBehaviour
 		rest-=3;
 		while(rest>0)
 		{
-			str = str.Insert(rest, ",");
+			str = str.Insert(rest + (val < 0 ? 1 : 0), ",");
 			rest-=3;
 		}
 		return str;
@@ -432,7 +432,7 @@ public class UI : MonoBehaviour
 		rest-=3;
 		while(rest>0)
 		{
-			str = str.Insert(rest, ",");
+			str = str.Insert(rest + (val < 0 ? 1 : 0), ",");
 			rest-=3;
 		}
 		return str;

@@ -251,7 +251,7 @@ public class UIButton : UIGrouped
 
 		// A touch only queues the button. Overlapping buttons touched in the same frame are
 		// gathered, and ActualSelect picks the one with the lowest z.
-		PuppetMaster.WaitToDo(ActualSelect, 0, "actualSelectButton");
+		PuppetMaster.WaitToDo(ActualSelect, 0, "actualSelectButton", GameState.Player1);
 	}
 
 	public static bool intercepted

@@ -38,14 +38,14 @@ public class UIControl : MonoBehaviour
 
 	void OnEnable()
 	{
-		Inputs.RegisterControl(InputPhase.AxisRepeat, AxisedControl.LeftStick, 0, OnAxis);
-		Inputs.RegisterControl(InputPhase.ButtonDown, ControllerButton.A, 0, OnButton);
+		Inputs.RegisterControl(InputPhase.AxisRepeat, AxisedControl.LeftStick, 0, Navigate);
+		Inputs.RegisterControl(InputPhase.ButtonDown, ControllerButton.A, 0, Confirm);
 	}
 
 	void OnDisable()
 	{
-		Inputs.UnRegisterControl(InputPhase.AxisRepeat, AxisedControl.LeftStick, 0, OnAxis);
-		Inputs.UnRegisterControl(InputPhase.ButtonDown, ControllerButton.A, 0, OnButton);
+		Inputs.UnRegisterControl(InputPhase.AxisRepeat, AxisedControl.LeftStick, 0, Navigate);
+		Inputs.UnRegisterControl(InputPhase.ButtonDown, ControllerButton.A, 0, Confirm);
 	}
 
 	public void SetMyItem(GameObject item)
@@ -77,7 +77,7 @@ public class UIControl : MonoBehaviour
 		}
 	}
 
-	private void OnAxis(Vector2 dir)
+	private void Navigate(Vector2 dir)
 	{
 		if (!isAllActive)
 		{
@@ -122,7 +122,7 @@ public class UIControl : MonoBehaviour
 		}
 	}
 
-	private void OnButton()
+	private void Confirm()
 	{
 		if (!isAllActive)
 		{

@@ -48,6 +48,12 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) Frame(deltaTime);
 		}
 
+		// the app losing or regaining focus: OnApplicationFocus sent to every live behaviour
+		public static void Focus(bool focus)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray()) if (mb.live && !mb.dead) Message(mb, "OnApplicationFocus", focus);
+		}
+
 		// destroys every object and forgets everything registered (for tests)
 		public static void Reset()
 		{

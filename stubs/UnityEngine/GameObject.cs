@@ -99,10 +99,10 @@ namespace UnityEngine
 		}
 		public T GetComponentInParent<T>()
 		{
-			if (!activeInHierarchy) return default(T);
+			// as the engine does, inactive objects on the way up are skipped
 			for (Transform t = tr; t != null; t = t.par)
 			{
-				T found = t.go.GetComponent<T>();
+				T found = t.go.activeInHierarchy ? t.go.GetComponent<T>() : default(T);
 				if (found != null) return found;
 			}
 			return default(T);

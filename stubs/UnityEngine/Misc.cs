@@ -20,7 +20,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static string bundleIdentifier = "com.example.game";
 		public static bool isPlaying { get { return true; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static string persistentDataPath { get { return Engine.dataPath; } }
 		// no browser here: the last URL asked for
 		public static string openedURL;
@@ -29,7 +29,7 @@ namespace UnityEngine
 	}
 
 	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { English = 10 }
+	public enum SystemLanguage { English = 10, Italian = 21 }
 
 	public static class Screen
 	{

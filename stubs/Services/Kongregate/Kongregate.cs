@@ -1,4 +1,4 @@
-// Stands in for the Kongregate mobile SDK (global type KongregateAPI, namespaces Kongregate and KongregateMobile): no account is ever logged in and the inventory stays empty; the API is ready one frame after Initialize; stats and analytics are recorded in StandInLog; a receipt verifies only for a purchase a test made succeed (StandInStore.SucceedNextPurchase).
+// Stands in for the Kongregate mobile SDK (global type KongregateAPI, namespaces Kongregate and KongregateMobile): no account is ever logged in and the inventory stays empty; the API is ready one frame after Initialize; stats, analytics and the Kongregate window opened are recorded in StandInLog; a receipt verifies only for a purchase a test made succeed (StandInStore.SucceedNextPurchase).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -134,7 +134,10 @@ namespace KongregateMobile
 		}
 
 		public void ButtonSetNativeRendering(bool native) { }
-		public void OpenKongregateWindow(string target = null) { }
+		public void OpenKongregateWindow(string target = null)
+		{
+			StandInLog.Add("Kongregate.Mobile.OpenKongregateWindow", target);
+		}
 
 		public bool HasItem(string identifier)
 		{

@@ -1,0 +1,171 @@
+using UnityEngine;
+using Xunit;
+
+// J10 start a run, J11 launch and fly, J12 stomp, J13 gummies, J15 doors.
+public class RunTests
+{
+	// J10: the title's play button (FPI.PlayGame) starts a run with the saved character, opponent and mods.
+	[Fact]
+	public void PlayStartsARunWithTheSavedCharacterOpponentAndMods() => Fresh.Run(() =>
+	{
+		RunScene.Boot();
+		var prog = SaveObject.Get<Progress>();
+		prog.firstLaunch = false;
+		prog.characters.Add("pineapple");
+		SaveObject.Get<ConfigureStats>().currentChar = 1;
+		prog.curOpponent = 2;
+		prog.curOpponentHealth = 5;
+		prog.activeMods.Add("jellygenie");
+		RunScene.Play();
+		Assert.True(GameMaster.ingame);
+		Assert.True(MainChar.instance.isPineapple);
+		Assert.Equal(0, SaveObject.Get<ConfigureStats>().currentChar);
+		Assert.Equal("ChocolateBunny(Clone)", BasicRingOpponent.inst.name);
+		Assert.Equal(GameHelper.enemiesNames[2], UI.Get<I2.Loc.Localize>("opponentName").Term);
+		Assert.Equal(1, GameHelper.genieHave);
+		// the genie mod's particles are pooled for the run
+		Assert.Equal(1, Puppet.GetStack("enemies/02_particles/GeniePart").Count);
+		RunScene.NoErrors();
+	});
+
+	// J10: a stored character index past the owned characters is refused: the first one runs.
+	[Fact]
+	public void AStoredCharacterOutOfRangeRunsTheFirstOne() => Fresh.Run(() =>
+	{
+		RunScene.Boot();
+		SaveObject.Get<ConfigureStats>().currentChar = 7;
+		RunScene.Play();
+		Assert.True(MainChar.instance.isBison);
+		RunScene.NoErrors();
+	});
+
+	// J11: the fling hits the ring opponent, the run flies, bounces and slows down until it ends; the best distance is saved and the debrief begins.
+	[Fact]
+	public void FlingFliesUntilTooSlowThenSavesTheBestAndBeginsTheDebrief() => Fresh.Run(() =>
+	{
+		RunScene.Boot();
+		SaveObject.Get<Progress>().firstLaunch = false;
+		RunScene.Play();
+		bool debrief = false;
+		GameMaster.caller.Listen("beginDebrief", () => debrief = true);
+		RunScene.Fling();
+		Engine.Run(1);
+		Assert.IsType<MainCharStateNormal>(MainChar.instance.currentState);
+		Assert.True(GameHelper.instance.generalSpeed > 14);
+		Assert.True(SaveObject.Get<Progress>().curOpponentHealth < CharacterStats.opponentHealth);
+		Engine.Run(15);
+		Assert.True(MainChar.instance.isDead);
+		Assert.True(GameHelper.instance.distance > 1000);
+		Assert.Equal(GameHelper.instance.distance, (float)SaveObject.Get<Progress>().bestDistance);
+		Assert.True(debrief);
+		RunScene.NoErrors();
+	});
+
+	// J11: the opponent's stance when hit decides the launch: open = perfect (2.5x damage), normal, defend = electrocuted (no damage, speed 30).
+	[Fact] public void AnOpenOpponentGivesAPerfectLaunch() => Fresh.Run(() => Stance("open", 2.5f));
+	[Fact] public void ANormalOpponentGivesANormalLaunch() => Fresh.Run(() => Stance("normal", 1f));
+	[Fact] public void ADefendingOpponentElectrocutes() => Fresh.Run(() => Stance("defend", 0f));
+
+	static void Stance(string stance, float damage)
+	{
+		RunScene.Boot();
+		var prog = SaveObject.Get<Progress>();
+		prog.firstLaunch = false;
+		// (the first opponent, 0, never electrocutes)
+		prog.curOpponent = 1;
+		prog.curOpponentHealth = CharacterStats.opponentHealth;
+		RunScene.Play();
+		float health = prog.curOpponentHealth;
+		RunScene.Fling();
+		BasicRingOpponent.inst.clip.Stop();
+		BasicRingOpponent.inst.curStance = stance;
+		for (int i = 0; i < 120 && MainChar.instance.generalSpeed == 0; i++) Engine.Frame();
+		Assert.Equal(health - damage * CharacterStats.bodybuilding, prog.curOpponentHealth, 3);
+		if (stance == "defend") Assert.Equal("launchElectrocuted", Field("currentAnim"));
+		else Assert.Equal(CharacterStats.launchPower * (stance == "open" ? CharacterStats.opponentPerfectLaunch : CharacterStats.opponentNormalLaunch), MainChar.instance.generalSpeed, 3);
+		RunScene.NoErrors();
+	}
+
+	static object Field(string name)
+	{
+		return (name == "currentAnim" ? typeof(Base) : typeof(MainChar)).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(MainChar.instance);
+	}
+
+	// A run of the given character, flung and flying (1 s after the fling).
+	static MainChar Flying(string character = "burritoBison")
+	{
+		RunScene.Boot();
+		var prog = SaveObject.Get<Progress>();
+		prog.firstLaunch = false;
+		prog.characters[0] = character;
+		RunScene.Play();
+		RunScene.Fling();
+		Engine.Run(1);
+		return MainChar.instance;
+	}
+
+	// J12: a tap in the air spends a stomp point and dives with rockets; the ground rebounds it. Without fuel the tap is refused ("badStomp").
+	[Fact]
+	public void TapStompsWithFuelAndIsRefusedWithout() => Fresh.Run(() =>
+	{
+		var hero = Flying();
+		float fuel = hero.stompPoints;
+		Assert.True(fuel >= 1);
+		RunScene.Tap();
+		Assert.True(hero.stomping);
+		Assert.Equal(fuel - 1, hero.stompPoints);
+		Assert.True(hero.vY <= -45);
+		for (int i = 0; i < 120 && hero.stomping; i++) Engine.Frame();
+		Assert.False(hero.stomping);
+		Assert.True(hero.vY >= 35);
+		hero.stompPoints = 0;
+		bool bad = false;
+		Master.caller.Listen("badStomp", () => bad = true);
+		Engine.Run(0.3f);
+		RunScene.Tap();
+		Assert.True(bad);
+		Assert.False(hero.stomping);
+		RunScene.NoErrors();
+	});
+
+	// J12: the pineapple's stomp is a hook: it pulls itself to the gummy below and smashes it.
+	[Fact]
+	public void ThePineappleHooksTheGummyBelow() => Fresh.Run(() =>
+	{
+		var hero = Flying("pineapple");
+		var gummy = RunScene.Spawn("enemies/01_base/flyingBasic1", 250, hero.y - 250);
+		RunScene.Tap();
+		Assert.True((bool)Field("hooking"));
+		Assert.True(gummy.hooked);
+		Engine.Run(0.25f);
+		Assert.True(gummy.isDead);
+		RunScene.NoErrors();
+	});
+
+	// J12: el pollo's stomp flaps and holds while pressed, then dives at 55 or more when let go.
+	[Fact]
+	public void ThePolloFlapsWhileHeldThenDives() => Fresh.Run(() =>
+	{
+		var hero = Flying("pollo");
+		RunScene.Touch(TouchPhase.Began, Vector2.zero);
+		Engine.Run(0.2f);
+		Assert.True((bool)Field("holdingBackStomp1"));
+		Assert.True(hero.stomping);
+		RunScene.Touch(TouchPhase.Ended, Vector2.zero);
+		Assert.True(hero.vY <= -55);
+		RunScene.NoErrors();
+	});
+
+	// J12: the bison falling fast stomps by itself, spending no fuel.
+	[Fact]
+	public void TheBisonFreeFallStomps() => Fresh.Run(() =>
+	{
+		var hero = Flying();
+		float fuel = hero.stompPoints;
+		hero.vY = 70;
+		for (int i = 0; i < 200 && !hero.fallStomping; i++) Engine.Frame();
+		Assert.True(hero.fallStomping);
+		Assert.Equal(fuel, hero.stompPoints);
+		RunScene.NoErrors();
+	});
+}
