@@ -85,13 +85,21 @@ public class FrameworkTests
 		GameMaster.caller.Call("nextDoor");
 		GameMaster.caller.CancelListen("nextDoor", door);
 		GameMaster.caller.Call("nextDoor");
+		var stomps = new Counter();
+		hero.Listen("badStomp", stomps.Add);
+		GameMaster.caller.Call("badStomp");
+		hero.CancelListen("badStomp", stomps.Add);
+		GameMaster.caller.Call("badStomp");
 		Master.caller.Listen("SaveUpdated", () => saves++);
 		UnityEngine.Object.Destroy(hero.gameObject);
 		Engine.Frame();
 		Master.caller.Call("SaveUpdated");
 		Assert.Equal(1, doors);
 		Assert.Equal(1, saves);
+		Assert.Equal(1, stomps.n);
 	});
+
+	class Counter { public int n; public void Add() { n++; } }
 
 	// J05: the run's delays wait out a pause (one made and paused in the same pass too); the
 	// always-on ones don't; a static puppet may be the first puppet made.
@@ -110,7 +118,7 @@ public class FrameworkTests
 		}, "pauseNow");
 		Engine.Run(0.5f);
 		Assert.Equal(new[] { "always" }, ran);
-		PuppetMaster.gameState = GameState.Menu;
+		PuppetMaster.gameState = GameState.Play;
 		Engine.Run(0.5f);
 		Assert.Equal(4, ran.Count);
 		Assert.Contains("madeThenPaused", ran);

@@ -52,7 +52,7 @@ public class RunEventsTests
 		Engine.Run(2);
 		Assert.True(UI.GetPage("sc_shop").isShown);
 		Assert.False(GameMaster.ingame);
-		Assert.Equal(GameState.Menu, PuppetMaster.gameState);
+		Assert.Equal(GameState.Play, PuppetMaster.gameState);
 	});
 
 	// J16: the owned helpers (taco for peppers, chili for bombs, Pesos Pals while double money runs) come along at the

@@ -168,4 +168,69 @@ public class RunTests
 		Assert.Equal(fuel, hero.stompPoints);
 		RunScene.NoErrors();
 	});
+
+	// The falling wrestler of a flung run meets a gummy spawned on the ground just ahead of where it lands.
+	static BasicEnemy Landing(string path)
+	{
+		var hero = Flying();
+		for (int i = 0; i < 300 && (hero.vY >= 0 || hero.y > -500); i++) Engine.Frame();
+		return RunScene.Spawn(path, 20, -600);
+	}
+
+	// J13: landing on a gummy smashes it; its coins fly to the wrestler and are credited to the run's money.
+	[Fact]
+	public void LandingOnAGummySmashesItAndItsCoinsPay() => Fresh.Run(() =>
+	{
+		var gummy = Landing("enemies/01_base/basic1");
+		long before = GameMaster.playerStats.killMoney;
+		for (int i = 0; i < 15 && !gummy.isDead; i++) Engine.Frame();
+		Assert.True(gummy.isDead);
+		Engine.Run(1.5f);
+		Assert.True(GameMaster.playerStats.killMoney >= before + (long)gummy.cashToGive);
+		Assert.Equal(UI.spacify(GameMaster.playerStats.killMoney), UI.Get<tk2dTextMesh>("hud_cashThisRun").text);
+		RunScene.NoErrors();
+	});
+
+	// J13: a cop under the wrestler slows it (at least 2 speed) and bounces it up hurt.
+	[Fact]
+	public void ACopSlowsTheWrestler() => Fresh.Run(() =>
+	{
+		var cop = Landing("enemies/01_base/police");
+		float speed = MainChar.instance.generalSpeed;
+		for (int i = 0; i < 15 && !cop.caught; i++) Engine.Frame();
+		Assert.True(cop.caught);
+		Assert.True(MainChar.instance.generalSpeed <= speed - 2);
+		Assert.True(MainChar.instance.vY >= 38);
+		RunScene.NoErrors();
+	});
+
+	// J13: a cash gummy gives a cash bag, which flies to the camera and pays GummyStats.cashGummy.
+	[Fact]
+	public void ACashGummyPaysItsBag() => Fresh.Run(() =>
+	{
+		Landing("enemies/01_base/cashWalker");
+		long before = GameMaster.playerStats.killMoney;
+		Engine.Run(0.2f);
+		Assert.NotNull(Object.FindObjectOfType<CashBag>());
+		Engine.Run(3);
+		Assert.True(GameMaster.playerStats.killMoney >= before + (long)GummyStats.cashGummy);
+		RunScene.NoErrors();
+	});
+
+	// J13: flying above the sky traps the wrestler in cotton candy (+0.5 stomp); falling back it crashes down with a cotton explosion (+35 speed).
+	[Fact]
+	public void TheCottonCandyCeilingTrapsThenBlastsTheWrestler() => Fresh.Run(() =>
+	{
+		var hero = Flying();
+		hero.stompPoints = 0;
+		hero.vY = 150;
+		for (int i = 0; i < 120 && !hero.inCottonCandy; i++) Engine.Frame();
+		Assert.True(hero.inCottonCandy);
+		Assert.True(hero.stompPoints >= 0.5f);
+		float speed = hero.generalSpeed;
+		for (int i = 0; i < 600 && hero.inCottonCandy; i++) Engine.Frame();
+		Assert.False(hero.inCottonCandy);
+		Assert.True(hero.generalSpeed >= speed + 30);
+		RunScene.NoErrors();
+	});
 }

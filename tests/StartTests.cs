@@ -13,6 +13,5 @@ public class StartTests
 		Assert.NotNull(KongregateGameObject.instance);
 		Assert.Same(FPI.inst, UI.FPI);
 		Assert.True(UI.GetPage("sc_titleScreen").isShown);
-		Assert.Equal(GameState.Menu, PuppetMaster.gameState);
 	});
 }

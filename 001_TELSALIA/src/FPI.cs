@@ -270,7 +270,7 @@ public class FPI : MonoBehaviour {
 		{
 			NormalStart(first: true);
 			
-			PuppetMaster.gameState = GameState.Menu;
+			PuppetMaster.gameState = GameState.Play;
 		}
 		else
 		{

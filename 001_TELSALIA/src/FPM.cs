@@ -429,7 +429,7 @@ public class FPM
                 coolingDownAchievement = false;
                 SubmitNewAchievement();
             },
-            70, "achievementSubmissionNow", GameState.Menu);
+            70, "achievementSubmissionNow", GameState.Play);
         }
 
     }

@@ -36,7 +36,7 @@ public static class GameMaster {
 	/// </summary>
 	public static Puppet allPlaysPuppet {
 		get {
-			if (!_allPlaysPuppet) _allPlaysPuppet = PuppetMaster.SetStaticPuppet("allPlays", true, GameState.Play, GameState.PlayAlternative, GameState.Menu, GameState.EnteringRift);
+			if (!_allPlaysPuppet) _allPlaysPuppet = PuppetMaster.SetStaticPuppet("allPlays", true, GameState.Play, GameState.PlayAlternative, GameState.EnteringRift);
 			return _allPlaysPuppet;
 		}
 	}
@@ -61,7 +61,7 @@ public static class GameMaster {
 		ingame = false;
 		allPlaysPuppet.CancelEverything();
 		PuppetMaster.CycleGameplay();
-		PuppetMaster.gameState = GameState.Menu;
+		PuppetMaster.gameState = GameState.Play;
 		GameHelper.EndSession();
 	}
 

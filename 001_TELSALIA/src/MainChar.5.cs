@@ -44,7 +44,7 @@ public partial class MainChar : BasicSimpleEntity
 
 		// Every pending run-summary path is cancelled here; if one were left, the debrief could
 		// open while the character is alive again.
-		GameMaster.caller.CancelListen("canFinish", CompileRunMaybe);
+		pup.CancelListen("canFinish", CompileRunMaybe);
 
 		pup.CancelWaitToDo("CompileRun");
 

@@ -1,6 +1,5 @@
 // Play is 0: default(GameState) means gameplay. Player1 is always on, Multi uses Puppet.activeStates.
-// Menu is Play: the menus run their delays on the default (Play) puppet.
-public enum GameState { Play, PlayAlternative, Player1, Multi, Pause, EnteringRift, Menu = Play }
+public enum GameState { Play, PlayAlternative, Player1, Multi, Pause, EnteringRift }
 
 // The passes PuppetMaster runs; None marks "no pass running".
 public enum UpdatePhase { Update, Fixed, Late, None }

@@ -781,7 +781,7 @@ public class Puppet : MonoBehaviour
 		if(listens == null)	return;
 		ListenObject element = listens.Find(x => 
 		                                    x.listen == toListen 
-		                                    && x.signal.act == action);
+		                                    && x.signal.act == (Delegate)action);
 		//if cancel is called from 2 different instances
 		if(element == null)	return;
 		element.Delete();
@@ -792,7 +792,7 @@ public class Puppet : MonoBehaviour
 		if(listens == null)	return;
 		ListenObject element = listens.Find(x => 
 		                                    x.listen == toListen 
-		                                    && x.signal.act == action);
+		                                    && x.signal.act == (Delegate)action);
 		//if cancel is called from 2 different instances
 		if(element == null)	return;
 		element.Delete();

@@ -75,7 +75,7 @@ public static class RunScene
 		"DrillWormPart FlappyKeyPart FlappyWizAllDeadPart FlappyWizHatPart GenieHand GeniePart GeniePartHat HoneyPotPart HotPepperBalloonPart " +
 		"NyanPart NyanPartEaster NyanPartEasterHat PinataParticle PinataParticleGrab PogoPartExplode PogoPartFail PolicePartDead " +
 		"StompRegenPart_00 StompRegenPart_01 StompRegenPart_02 cashFlyingPart cashWalkerPart explosiveFlyingPart explosiveWalkerPart " +
-		"fireworkAlone FireworkPart enemies/01_base/policeHurtMC enemies/PunchGlove enemies/99_misc/BigSmackExplosion sparkleWizardParticler ui/crit Doors/doorBreak normal_hole";
+		"fireworkAlone FireworkPart Doors/normal_hole enemies/01_base/policeHurtMC enemies/PunchGlove enemies/99_misc/BigSmackExplosion sparkleWizardParticler ui/crit Doors/doorBreak";
 
 	public static void Boot(params string[] morePages)
 	{
@@ -253,7 +253,26 @@ public static class RunScene
 			Prefab("LevelEvents/" + t, typeof(FakeCollider), typeof(LevelEventItem).Assembly.GetType(t + "LevelEvent") ?? typeof(LevelEventItem));
 		Prefab("Backgrounds/Environment1");
 		Prefab("Backgrounds/HiDistanceField", typeof(HiDistance));
-		for (int i = 1; i <= 6; i++) Prefab("Doors/Door" + i);
+		for (int i = 1; i <= 6; i++) Door("Doors/Door" + i);
+		Prefab("Doors/DoorBomb", typeof(BombInDoor));
+		Prefab("Doors/DoorCash", typeof(CashInDoor));
+		Prefab("Doors/DoorChestPiece", typeof(ChestInDoor));
+	}
+
+	/// <summary>A cake door 1500 wide with its cake (6 columns, 8 rows of bites), its pickups' collider and its back wall.</summary>
+	public static GameObject Door(string path)
+	{
+		var d = Prefab(path);
+		Add(d.transform, "back").transform.localPosition = new Vector3(1500, 0, 0);
+		Add(d.transform, "collider", typeof(FakeCollider)).GetComponent<FakeCollider>().radius = 300;
+		Add(d.transform, "particles", typeof(RegisterMeToParticleColliders));
+		var cake = Add(d.transform, "cake");
+		var r = Add(cake.transform, "sprite", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+		r.localBounds = new Bounds(new Vector3(900, 1200, 0), new Vector3(6 * 297.4f, 8 * 295f + 10, 1));
+		cake.AddComponent<DoorGraphics>();
+		cake.AddComponent<CakePartManager>();
+		d.AddComponent<Door>().money = 100;
+		return d;
 	}
 
 	/// <summary>A ring opponent whose looping clip shows "normal", then "open", then "defend" (one second each).</summary>
@@ -279,6 +298,12 @@ public static class RunScene
 		Add(null, "speedLines", typeof(SpeedLinesGen));
 		Add(null, "undergroundCam");
 		Add(null, "GrabMeIfNothing");
+		// the cake view: its camera pair follows the door
+		var both = Add(cam.transform, "bothCameras");
+		var cakeCam = Add(both.transform, "cakeCam", typeof(Camera));
+		cakeCam.transform.localPosition = new Vector3(0, -300, 0);
+		Add(cakeCam.transform, "view", typeof(MeshRenderer)).GetComponent<MeshRenderer>().material = new Material();
+		Add(both.transform, "blobCam", typeof(Camera)).transform.localPosition = new Vector3(0, 300, 0);
 		// the ring: its rope right of the wrestler's rest point, the opponent further right
 		var ring = Add(null, "ring");
 		Add(ring.transform, "ropeComeback");
