@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -231,6 +232,27 @@ public class RunTests
 		for (int i = 0; i < 600 && hero.inCottonCandy; i++) Engine.Frame();
 		Assert.False(hero.inCottonCandy);
 		Assert.True(hero.generalSpeed >= speed + 30);
+		RunScene.NoErrors();
+	});
+
+	// J15: a fast enough run breaks into the first cake door: it carves bites (kept in the save), the cake view's camera keeps its place while the door covers the screen, and the exit pays the door's money and moves to the next step.
+	[Fact]
+	public void AFastRunBreaksThroughTheFirstDoor() => Fresh.Run(() =>
+	{
+		var hero = Flying();
+		GameHelper.instance.distance = Level1.dLvl1 - 4500;
+		hero.generalSpeed = 100;
+		for (int i = 0; i < 60 && !Door.inst; i++) Engine.Frame();
+		var door = Door.inst;
+		Vector3 cakeView = door.cakeCam.localPosition;
+		long money = GameMaster.playerStats.killMoney;
+		for (int i = 0; i < 120 && GameHelper.instance.currentStep == 0; i++) Engine.Frame();
+		Assert.Equal(1, GameHelper.instance.currentStep);
+		for (int i = 0; i < 120 && hero.inDoorMode; i++) Engine.Frame();
+		Engine.Run(1.5f);
+		Assert.Equal(cakeView, door.cakeCam.localPosition);
+		Assert.True(GameMaster.playerStats.killMoney >= money + (long)door.money);
+		Assert.Contains(SaveObject.Get<Progress>().doors[0], row => row.Any(cell => cell != -1));
 		RunScene.NoErrors();
 	});
 }

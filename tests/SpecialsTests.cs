@@ -1,12 +1,13 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // J14: the special gummies' powers: touching one switches the wrestler to its state (MainChar.EnterSpecial), which ends back in the normal state.
 public class SpecialsTests
 {
-	// Flings a run, puts the special gummy (on the ground, or at the given height) where the falling wrestler meets it and follows the state it starts until it ends.
-	static MainCharState Touch(string path, Type state, SpecialEnemyType special = SpecialEnemyType.none, float height = -600)
+	// Flings a run and puts the special gummy (on the ground, or at the given height) where the falling wrestler meets it; returns the state it starts.
+	static MainCharState Enter(string path, Type state, SpecialEnemyType special = SpecialEnemyType.none, float height = -600)
 	{
 		RunScene.Boot();
 		SaveObject.Get<Progress>().firstLaunch = false;
@@ -21,11 +22,16 @@ public class SpecialsTests
 		RunScene.NoErrors();
 		Assert.IsType(state, hero.currentState);
 		Assert.True(gummy.caught);
-		var entered = hero.currentState;
-		for (int i = 0; i < 1800 && hero.currentState == entered; i++) Engine.Frame();
-		Assert.NotSame(entered, hero.currentState);
+		return hero.currentState;
+	}
+
+	// Enters the special's state and follows it until it ends.
+	static void Touch(string path, Type state, SpecialEnemyType special = SpecialEnemyType.none, float height = -600)
+	{
+		var entered = Enter(path, state, special, height);
+		for (int i = 0; i < 1800 && MainChar.instance.currentState == entered; i++) Engine.Frame();
+		Assert.NotSame(entered, MainChar.instance.currentState);
 		RunScene.NoErrors();
-		return entered;
 	}
 
 	[Fact] public void Pogo() => Fresh.Run(() => Touch("enemies/Pogo", typeof(MainCharStatePogo)));
@@ -38,4 +44,41 @@ public class SpecialsTests
 	[Fact] public void Genie() => Fresh.Run(() => Touch("test/genie", typeof(MainCharStateGenie), SpecialEnemyType.genie));
 	[Fact] public void Nyan() => Fresh.Run(() => Touch("enemies/NyanEaster", typeof(MainCharStateNyan)));
 	[Fact] public void Pinata() => Fresh.Run(() => Touch("enemies/AdGummy", typeof(MainCharStatePinata), height: -225));
+
+	// J14: in the honey ball an explosive gummy's boost is a big one: it is taken, and it takes the controls for a moment as big boosts do.
+	[Fact]
+	public void TheHoneyBallTakesAnExplosiveGummysBigBoost() => Fresh.Run(() =>
+	{
+		Enter("enemies/HoneyPot", typeof(MainCharStateHoneyPot));
+		var hero = MainChar.instance;
+		Engine.Run(0.5f);
+		Assert.True(MainCharState.canControl);
+		var bomb = RunScene.Spawn("enemies/01_base/explosiveFlying", 0, hero.y);
+		for (int i = 0; i < 10 && !bomb.alreadyGiven; i++) Engine.Frame();
+		Assert.True(bomb.alreadyGiven);
+		Assert.False(MainCharState.canControl);
+		RunScene.NoErrors();
+	});
+
+	// J14: the drill's moles throw dirt; pausing the game stops it, resuming starts it again.
+	[Fact]
+	public void PausingStopsTheMolesDirt() => Fresh.Run(() =>
+	{
+		Enter("enemies/Drill", typeof(MainCharStateDrill));
+		Mole mole = null;
+		for (int i = 0; i < 300 && mole == null; i++)
+		{
+			Engine.Frame();
+			mole = UnityEngine.Object.FindObjectsOfType<Mole>().FirstOrDefault(m => m.transform.position.x > -1000 && !m.isGolden);
+		}
+		var dirt = mole.GetComponentInChildren<ParticleSystem>();
+		Assert.True(dirt.isPlaying);
+		FPI.inst.CallPause(null);
+		Engine.Frame();
+		Assert.False(dirt.isPlaying);
+		FPI.inst.ResumeGame(null);
+		Engine.Frame();
+		Assert.True(dirt.isPlaying);
+		RunScene.NoErrors();
+	});
 }

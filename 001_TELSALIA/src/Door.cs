@@ -221,8 +221,8 @@ public class Door : Base {
 	/// view.
 	/// </summary>
 	void OnDoorCoversEverything(){
-		blobCam.localPosition = initCakePos;
-        cakeCam.localPosition = initBlobPos;
+		blobCam.localPosition = initBlobPos;
+        cakeCam.localPosition = initCakePos;
         bothCams.localPosition = initBothPos;
         
 		blobCam.gameObject.SetActive(false);

@@ -259,7 +259,6 @@ public partial class MainChar : BasicSimpleEntity
 
 	protected override void Attack(Base colliding, string colIdentity)
 	{
-		System.Console.WriteLine("DBG Attack " + colliding + " y " + y + " vY " + vY);
 		bool flag = false;
 		if (colliding is EnemyVictim)
 		{

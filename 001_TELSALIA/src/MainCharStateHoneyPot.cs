@@ -142,7 +142,7 @@ public class MainCharStateHoneyPot : MainCharState
     {
       if (!finishing)
         boost                           *= 0.5f;
-      base.receiveVerticalBoost(boost, minBounce, forceBoost, false, bounceAbsorb);
+      base.receiveVerticalBoost(boost, minBounce, isBigBoost, forceBoost, bounceAbsorb);
     }
   }
 

@@ -82,14 +82,14 @@ public class Mole : BasicEnemy {
         }
     }
 
-    void OnDisabled() {
+    void OnDisable() {
         if (part != null) {
             partWasPaused = part.isPaused;
             part.Stop();
         }
     }
 
-    void OnEnabled() {
+    void OnEnable() {
         if (!partWasPaused && part) {
             part.Play();
         }

@@ -153,7 +153,8 @@ public static class RunScene
 			w.GetComponent<FakeCollider>().radius = 60;
 			Add(w.transform, "sprite", typeof(tk2dSprite), typeof(tk2dSpriteAnimator), typeof(MeshRenderer));
 			Add(w.transform, "particler", typeof(ParticleSystem));
-			Add(Add(w.transform, "cakeParticles").transform, "p", typeof(ParticleSystem));
+			var cakeParticles = Add(w.transform, "cakeParticles").transform;
+			for (int i = 0; i < 6; i++) Add(cakeParticles, "p" + i, typeof(ParticleSystem));
 			Add(w.transform, "ropeHook");
 			Add(w.transform, "hook", typeof(HookVisual));
 			Add(w.transform, "rocket1", typeof(tk2dSprite), typeof(FXRocketFlame));
@@ -202,7 +203,9 @@ public static class RunScene
 		Enemy("enemies/Barrel", typeof(EnemyBarrel), SpecialEnemyType.barrel);
 		Add(Enemy("enemies/Flappy", typeof(EnemyFlappy), SpecialEnemyType.flappy).transform, "sparkleWizardParticler", typeof(ParticleSystem));
 		Enemy("enemies/Drill", typeof(EnemyDrill), SpecialEnemyType.drill);
-		Add(Enemy("enemies/DrillMole", typeof(Mole), SpecialEnemyType.mole).transform, "inside");
+		var mole = Enemy("enemies/DrillMole", typeof(Mole), SpecialEnemyType.mole);
+		Add(mole.transform, "inside");
+		Add(mole.transform, "dirt", typeof(ParticleSystem));
 		var golden = Enemy("enemies/DrillGoldenMole", typeof(Mole), SpecialEnemyType.goldenMole);
 		golden.GetComponent<Mole>().isGolden = true;
 		Add(Add(golden.transform, "inside").transform, "diamond");
@@ -241,7 +244,7 @@ public static class RunScene
 		chest.AddComponent<CashChest>();
 		Prefab("MainCharEffects/popup", typeof(tk2dTextMesh), typeof(Popup));
 		Prefab("MainCharEffects/currency", typeof(tk2dSprite), typeof(Currency));
-		Prefab("MainCharEffects/stompPuckShow", typeof(StompPuckShow));
+		Prefab("MainCharEffects/stompPuckShow", typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(StompPuckShow));
 		foreach (string p in Specials.Select(t => "Peg" + t).Concat(new[] { "Peg", "PegHiDistance", "PegHiDistanceFB", "PegCharacter" }))
 		{
 			var peg = new GameObject(p);
@@ -251,7 +254,7 @@ public static class RunScene
 		}
 		foreach (string t in Specials)
 			Prefab("LevelEvents/" + t, typeof(FakeCollider), typeof(LevelEventItem).Assembly.GetType(t + "LevelEvent") ?? typeof(LevelEventItem));
-		Prefab("Backgrounds/Environment1");
+		for (int i = 1; i <= 13; i++) Prefab("Backgrounds/Environment" + i);
 		Prefab("Backgrounds/HiDistanceField", typeof(HiDistance));
 		for (int i = 1; i <= 6; i++) Door("Doors/Door" + i);
 		Prefab("Doors/DoorBomb", typeof(BombInDoor));
@@ -267,10 +270,11 @@ public static class RunScene
 		Add(d.transform, "collider", typeof(FakeCollider)).GetComponent<FakeCollider>().radius = 300;
 		Add(d.transform, "particles", typeof(RegisterMeToParticleColliders));
 		var cake = Add(d.transform, "cake");
+		cake.transform.localPosition = new Vector3(0, -700, 0);
 		var r = Add(cake.transform, "sprite", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 		r.localBounds = new Bounds(new Vector3(900, 1200, 0), new Vector3(6 * 297.4f, 8 * 295f + 10, 1));
 		cake.AddComponent<DoorGraphics>();
-		cake.AddComponent<CakePartManager>();
+		cake.AddComponent<CakePartManager>().allDoorAssets = new System.Collections.Generic.List<Transform>();
 		d.AddComponent<Door>().money = 100;
 		return d;
 	}
