@@ -330,8 +330,9 @@ public class CakePartManager : MonoBehaviour {
 		float distanceRadius = (radius + 120) * (radius + 120);
 		for (int i = allDoorAssets.Count; i-- > 0; ) {
 			// A collected pickup is removed from the list, and its handler can recurse back here,
-			// so the index is pulled back into range.
+			// so the index is pulled back into range (none left ends the loop).
 			i = Mathf.Min(allDoorAssets.Count - 1, i);
+			if (i < 0) break;
 			Vector2 dA = (Vector2)allDoorAssets[i].localPosition - from;
 			if (dA.sqrMagnitude < distanceRadius) {
 				Transform target = allDoorAssets[i];

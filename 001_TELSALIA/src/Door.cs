@@ -458,7 +458,7 @@ public class Door : Base {
 		CompilePercentEaten();
 
 
-        UI.Get<DistanceLine>("hud_lengthThisRun", true).OnDoorSmashed(GameHelper.instance.distance);
+        UI.GetPage("hud_lengthThisRun").GetComponent<DistanceLine>().OnDoorSmashed(GameHelper.instance.distance);
     }
 
 	private void CompilePercentEaten()

@@ -46,8 +46,11 @@ public class FlappyChest : BasicEnemy {
 	public override void getExploded(bool byCotton = false, bool sustain = false, bool isBoulder = false) {
 	}
 
+	/// <summary>
+	/// It leaves from the wrestler, so it can be caught only once it comes back (after 150 ticks).
+	/// </summary>
 	public override void die() {
-		if (isDead) return;
+		if (isDead || life < 150) return;
 		MainChar.instance.currentState.Success();
 		MainChar.instance.receiveCashChest(this, GummyStats.flappyChestCash, Vector3.zero);
 		base.die();

@@ -889,7 +889,7 @@ public class GameHelper
 		if (!prog.firstLaunch && !this.isEnding) {
 			UI.ShowGroup("hud");
 		}
-		UI.Get<DistanceLine>("hud_lengthThisRun", true).InitializeSession();
+		UI.GetPage("hud_lengthThisRun").GetComponent<DistanceLine>().InitializeSession();
 		// A reversed screen mirrors the distance line horizontally.
 		UI.Get("hud_lengthThisRun", true).transform.localScale = new Vector3(reverseScreen? -1:1,1,1);
 

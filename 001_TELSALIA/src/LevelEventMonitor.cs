@@ -30,6 +30,8 @@ public class LevelEventMonitor {
 			}
 			events.Sort((a, b) => a.time - b.time);
 		}
+		// The level's length (its last door), which a rift's distance adds to when the story is finished.
+		FPI.inst.totalDistance = events[events.Count - 1].time;
 		GameMaster.allPlaysPuppet.SetUpdate(update, "levelEventMonitor");
 	}
 
@@ -55,6 +57,8 @@ public class LevelEventMonitor {
 		inRift = true;
 		events = new List<LevelEvent> { new LevelEvent(riftDoorDistance, "door", -1) };
 		GameHelper.instance.currentLevel.events = events;
+		FPI.inst.totalDistance = riftDoorDistance;
+		MissionMaster2.Call("setRiftDistance");
 		next = 0;
 		GameMaster.allPlaysPuppet.SetUpdate(update, "levelEventMonitor");
 	}
@@ -83,7 +87,8 @@ public class LevelEventMonitor {
 		if (!door) {
 			go.GetComponent<LevelEventItem>().id = e.id;
 		} else if (!inRift && e == events[events.Count - 1]) {
-			gh.isEnding = true;
+			// The ending starts as the wrestler enters the last door, not before it.
+			go.GetComponent<Puppet>().Listen("nextDoor", () => gh.isEnding = true);
 		}
 	}
 }

@@ -121,7 +121,7 @@ public partial class MainChar:BasicSimpleEntity
 		{
 			if(!GameHelper.instance.isEnding)
 			{
-				UI.Get<DistanceLine>("hud_lengthThisRun",true).InitializeSession();
+				UI.GetPage("hud_lengthThisRun").GetComponent<DistanceLine>().InitializeSession();
 				UI.Get("hud_lengthThisRun").transform.localScale = new Vector3(GameHelper.instance.reverseScreen? -1:  1,1,1);
 			}
 		}

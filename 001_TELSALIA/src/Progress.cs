@@ -139,7 +139,7 @@ public class Progress : MonoBehaviour {
 	public ObscuredFloat bestDistanceRift;
 	public ObscuredInt twiceMoney;
 	public bool drillHit;
-	public float lastBossHealth;
+	public float lastBossHealth = 1000;
 	public bool polloPlayed;
 	public ObscuredFloat bestDistanceCumulated;
 	public int riftGummyColor1;

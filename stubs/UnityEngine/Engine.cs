@@ -24,7 +24,8 @@ namespace UnityEngine
 		{
 			Time.Advance(deltaTime);
 			RunStarts();
-			Loop(0);
+			// as the engine does, no fixed step while time is stopped
+			if (Time.timeScale > 0) Loop(0);
 			Loop(1);
 			RunRoutines(false);
 			Loop(2);
