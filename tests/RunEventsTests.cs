@@ -7,14 +7,20 @@ using Xunit;
 public class RunEventsTests
 {
 	// J19: the pause button freezes the run under the pause page, resume lets it go; losing the app's focus pauses and
-	// regaining it does not resume; a pause while pausing is barred is ignored; restart from the pause page makes a
-	// fresh run, and the shop button leaves the run for the shop.
+	// regaining it does not resume; a pause while pausing is barred is ignored. Play again, in one process: restart
+	// from the pause page, restart from the debrief, a run from the title; each launches, flies and ends cleanly. The
+	// shop button leaves the run for the shop.
 	[Fact]
 	public void PauseResumeFocusRestartAndLeave() => Fresh.Run(() =>
 	{
+		// (no missions left to pick: the debrief comes straight after a run)
+		var p = SaveObject.Get<Progress>();
+		p.hadTuto = true;
+		p.firstLaunch = false;
+		SaveObject.Get<MissionSave>().numMissionsAllowed = 0;
+		SaveObject.Save();
 		RunEventsScene.Boot();
-		SaveObject.Get<Progress>().firstLaunch = false;
-		GameObject under = GameObject.Find("undergroundCam");
+		RunExtrasScene.Debrief();
 		RunScene.Play();
 		FPI.inst.CallPause(null);
 		Assert.True(UI.GetPage("sc_pause").isShown);
@@ -37,9 +43,13 @@ public class RunEventsTests
 		Assert.False(GameMaster.paused);
 		FPI.inst.CanPauseTrue();
 
-		GameHelper run = GameHelper.instance;
-		// (the engine's part: a new session's level scene comes with the underground camera on again)
-		under.SetActive(true);
+		// (this run breaks through the first door)
+		GameHelper run = Flies();
+		run.distance = Level1.dLvl1 - 4500;
+		MainChar.instance.generalSpeed = 100;
+		for (int i = 0; i < 300 && run.currentStep == 0; i++) Engine.Frame();
+		Assert.Equal(1, run.currentStep);
+		Engine.Run(3);
 		FPI.inst.CallPause(null);
 		FPI.inst.RestartGameFromPause(null);
 		Engine.Run(2);
@@ -47,6 +57,24 @@ public class RunEventsTests
 		Assert.False(UI.GetPage("sc_pause").isShown);
 		Assert.Equal(GameState.Play, PuppetMaster.gameState);
 
+		run = Flies();
+		EndsInTheDebrief();
+		FPI.inst.RestartGameInDebrief(null);
+		Engine.Run(2);
+		Assert.NotSame(run, GameHelper.instance);
+
+		Flies();
+		EndsInTheDebrief();
+		FPI.inst.GotoTitleScreen();
+		Engine.Run(2);
+		Assert.True(UI.GetPage("sc_titleScreen").isShown);
+		FPI.inst.PlayGame();
+		Engine.Run(2);
+		Flies();
+		EndsInTheDebrief();
+
+		FPI.inst.RestartGameInDebrief(null);
+		Engine.Run(2);
 		FPI.inst.CallPause(null);
 		FPI.inst.GotoShopFromPause(null);
 		Engine.Run(2);
@@ -54,6 +82,25 @@ public class RunEventsTests
 		Assert.False(GameMaster.ingame);
 		Assert.Equal(GameState.Play, PuppetMaster.gameState);
 	});
+
+	static GameHelper Flies()
+	{
+		RunScene.Fling();
+		Engine.Run(1);
+		Assert.True(GameHelper.instance.generalSpeed > 14);
+		RunScene.NoErrors();
+		return GameHelper.instance;
+	}
+
+	static void EndsInTheDebrief()
+	{
+		for (int i = 0; i < 40 && !UI.GetPage("sc_debrief").isShown; i++) Engine.Run(1);
+		Assert.True(MainChar.instance.isDead);
+		Assert.True(GameHelper.instance.distance > 1000);
+		Assert.True(UI.GetPage("sc_debrief").isShown);
+		Engine.Run(5);
+		RunScene.NoErrors();
+	}
 
 	// J16: the owned helpers (taco for peppers, chili for bombs, Pesos Pals while double money runs) come along at the
 	// launch screen, and meeting each counts once toward the buddies achievement, not once more per launch; when the

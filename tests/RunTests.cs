@@ -21,7 +21,7 @@ public class RunTests
 		Assert.True(GameMaster.ingame);
 		Assert.True(MainChar.instance.isPineapple);
 		Assert.Equal(0, SaveObject.Get<ConfigureStats>().currentChar);
-		Assert.Equal("ChocolateBunny(Clone)", BasicRingOpponent.inst.name);
+		Assert.Equal("ChocolateBunny(Clone)", BasicRingOpponent.inst.transform.parent.name);
 		Assert.Equal(GameHelper.enemiesNames[2], UI.Get<I2.Loc.Localize>("opponentName").Term);
 		Assert.Equal(1, GameHelper.genieHave);
 		// the genie mod's particles are pooled for the run

@@ -34,6 +34,7 @@ public class Door : Base {
     bool entered2;
 	Transform bothCams;
     public Transform cakeCam;
+    static Transform sceneCakeCam;
 	Transform blobCam;
 	Vector3 initBothPos;
 	Vector3 initCakePos;
@@ -49,7 +50,9 @@ public class Door : Base {
 		hole1 = Puppet.instantiate("Doors/normal_hole").transform;
         hole2 = Puppet.instantiate("Doors/normal_hole").transform;
 
-        cakeCam = GameObject.Find("cakeCam").transform;
+        // kept across sessions: the cake camera is switched off between doors, and Find sees active objects only
+        if (!sceneCakeCam) sceneCakeCam = GameObject.Find("cakeCam").transform;
+        cakeCam = sceneCakeCam;
         cakeCamCam = cakeCam.GetComponent<Camera>();
         cakeCamCam.enabled = false;
 

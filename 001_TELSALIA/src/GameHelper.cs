@@ -94,7 +94,8 @@ public class GameHelper
 	public bool canFinish;
 	public Transform bag;
 	public int currentChar;
-	public GameObject groundCam;
+	// kept across sessions: the camera is switched off while no drill runs, and Find sees active objects only
+	public static GameObject groundCam;
 	public bool reverseScreen;
 	internal int groundColor;
 	internal int airColor;
@@ -458,8 +459,8 @@ public class GameHelper
 		PhysicalParticle.allParticles.Clear();
 
 		KongregateGameObject.instance.CheckIfVideoAvailable();
-		instance.groundCam = GameObject.Find("undergroundCam");
-		instance.groundCam.SetActive(false);
+		if (!groundCam) groundCam = GameObject.Find("undergroundCam");
+		groundCam.SetActive(false);
 		PuppetMaster.WaitToDo (() => {
 			AudioController.Play("BB3_SFX_Wrestling_Bell");
 		}, 5);

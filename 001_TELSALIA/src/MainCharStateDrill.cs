@@ -75,7 +75,7 @@ public class MainCharStateDrill : MainCharState {
 			SaveObject.Get<Progress>().drillHit = true;
 		}
 		myChar.GetComponent<Renderer> ().enabled = false;
-		GameHelper.instance.groundCam.SetActive (true);
+		GameHelper.groundCam.SetActive (true);
 		pup.CancelWaitToDo ("removeGround");
 		// Hard timeout: the special ends after 400 ticks even without a golden mole or a door.
 		pup.WaitToDo (Finish, 400, "finishWorm");
@@ -301,7 +301,7 @@ public class MainCharStateDrill : MainCharState {
 		myChar.GetComponent<Renderer> ().enabled = true;
 		myChar.z = myChar.initZ;
 
-		pup.WaitToDo(()=> {GameHelper.instance.groundCam.SetActive(false); }, 15, "removeGround");
+		pup.WaitToDo(()=> {GameHelper.groundCam.SetActive(false); }, 15, "removeGround");
 
 		if (aud != null){
 			aud.Pause();

@@ -18,7 +18,7 @@ public static class RunExtrasScene
 	public static void LoopingOpponents()
 	{
 		foreach (string n in CharacterStats.opponents.Concat(new[] { "AnnouncerGummyIdle" }))
-			((GameObject)Resources.Load("enemies/00_opponents/" + n)).GetComponent<GAF.Core.GAFMovieClip>().setAnimationWrapMode(GAFInternal.Core.GAFWrapMode.Loop);
+			((GameObject)Resources.Load("enemies/00_opponents/" + n)).GetComponentInChildren<GAF.Core.GAFMovieClip>(true).setAnimationWrapMode(GAFInternal.Core.GAFWrapMode.Loop);
 	}
 
 	/// <summary>The debrief's cards and fields under the UI, its pages playing it when shown.</summary>

@@ -66,7 +66,7 @@ public static class RunScene
 		}
 	}
 
-	// effects and parts the run only places and pools
+	// effects and parts the run only places and pools (the run's end pools them)
 	const string Blanks = "MainCharEffects/BoucaneDieOnPolice EnemySplurtStompSlide StuckInDoorExitBB StuckInDoorExitBeast StuckInDoorExitPineA StuckInDoorExitPollo EnemyExplosionByCottonSplurt EnemyExplosionSplurt EnemySplurt EnemySplurtDoor " +
 		"SpeedLineFX SplurtBoucaneHitGround SplurtWizard boucaneAfterBurn boucaneBurst boucaneFinishSlide stompExplosion wizardChestBoucane " +
 		"ExplosionBig ExplosionCakeSplosion ExplosionMid ExplosionSmall ExplosionSoft ExplosionTaco burritoStompExplosion cottonExplosion " +
@@ -181,7 +181,8 @@ public static class RunScene
 		foreach (string b in Blanks.Split(' '))
 		{
 			if (b.Contains('/')) dir = b.Substring(0, b.LastIndexOf('/') + 1);
-			Prefab(b.Contains('/') ? b : dir + b, typeof(ParticlePuppet), typeof(ParticleSystem), typeof(Explosion), typeof(NormalParticleExplosion), typeof(EnemySplurt));
+			Prefab(b.Contains('/') ? b : dir + b, typeof(ParticlePuppet), typeof(ParticleSystem), typeof(Explosion), typeof(NormalParticleExplosion), typeof(EnemySplurt))
+				.GetComponent<Puppet>().onEndGameplay = ChangeSceneReaction.Pool;
 		}
 		var basic = Enemy("enemies/01_base/basic1", typeof(BasicEnemy)).GetComponent<BasicEnemy>();
 		basic.isBasicColor = true;
@@ -262,10 +263,12 @@ public static class RunScene
 		Prefab("Doors/DoorChestPiece", typeof(ChestInDoor));
 	}
 
-	/// <summary>A cake door 1500 wide with its cake (6 columns, 8 rows of bites), its pickups' collider and its back wall.</summary>
+	/// <summary>A cake door 1500 wide with its cake (6 columns, 8 rows of bites), its pickups' collider and its back wall;
+	/// the run's end destroys it (its particle plane goes with it).</summary>
 	public static GameObject Door(string path)
 	{
 		var d = Prefab(path);
+		d.GetComponent<Puppet>().onEndGameplay = ChangeSceneReaction.Destroy;
 		Add(d.transform, "back").transform.localPosition = new Vector3(1500, 0, 0);
 		Add(d.transform, "collider", typeof(FakeCollider)).GetComponent<FakeCollider>().radius = 300;
 		Add(d.transform, "particles", typeof(RegisterMeToParticleColliders));
@@ -279,17 +282,20 @@ public static class RunScene
 		return d;
 	}
 
-	/// <summary>A ring opponent whose looping clip shows "normal", then "open", then "defend" (one second each).</summary>
+	/// <summary>A ring opponent whose clip shows "normal", then "open", then "defend" (one second each). Shaped like the
+	/// ring's placeholder: the opponent one level below the prefab's root, so each run's opponent takes the same slot.</summary>
 	public static GameObject Opponent(string path)
 	{
-		var o = Prefab(path, typeof(Chronos.Timeline));
+		var root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+		Resources.Register(path, root);
+		var o = Add(root.transform, "opponent", typeof(Puppet), typeof(Chronos.Timeline));
 		Add(o.transform, "body", typeof(FakeCollider)).GetComponent<FakeCollider>().radius = 100;
 		o.AddComponent<GAFMovieClip>().framesCount = 90;
 		var clip = o.AddComponent<MovieClip>();
 		clip.labels = new[] { "normal", "open", "defend" };
 		clip.labelFrames = new[] { 1, 31, 61 };
 		o.AddComponent<GummyAnnouncerOpponent>();
-		return o;
+		return root;
 	}
 
 	static void Level()
