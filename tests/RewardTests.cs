@@ -25,6 +25,7 @@ public class RewardTests
 		Assert.Equal(t.now, t.lastChestUpdate, 20f);
 		Assert.True(UIControl.canControl);
 		Assert.Contains("\"goldsInChest\":0", PlayerPrefs.GetString(SaveObject.saveName));
+		RunScene.NoErrors();
 	});
 
 	// J27: the doubled options at the top chest level: no-ads owners get the double at once, the
@@ -51,6 +52,7 @@ public class RewardTests
 		}
 		Assert.Equal(golds + 4000000000L, (long)p.golds);
 		Assert.Equal("4,000,000,000", shown);
+		RunScene.NoErrors();
 	});
 
 	// J27: keys unlock the chest: too few keys only say so; enough keys unlock it, which also
@@ -76,6 +78,7 @@ public class RewardTests
 		Assert.True(UI.GetPage("pop_pinataTimeUnlocked").isShown);
 		Assert.True(GameObject.Find("normal").activeSelf);
 		Assert.Contains("\"chestLevel\":2", PlayerPrefs.GetString(SaveObject.saveName));
+		RunScene.NoErrors();
 	});
 
 	// J28: the timed free pinata: ready after four hours, taken from the hub, smashed in eight hits
@@ -117,6 +120,7 @@ public class RewardTests
 		}
 		Engine.Run(1);
 		Assert.True(UI.Get("pinataContinue").gameObject.activeSelf);
+		Assert.Equal("click to continue mobile", UI.Get("pinataContinue").GetComponent<I2.Loc.Localize>().Term);
 		RewardScene.Tap("pinataContinue");
 		Engine.Run(2);
 		Assert.False(UI.GetPage("sc_pinata").isShown);
@@ -126,6 +130,7 @@ public class RewardTests
 		Engine.Run(1.1f);
 		Assert.False(RewardScene.Tap("pinataGet"));
 		Assert.False(UI.GetPage("sc_timedPinatas").isShown);
+		RunScene.NoErrors();
 	});
 
 	// J28: the ad pinata offer takes the no-ad path: one pinata instead of three; its cards are
@@ -160,5 +165,6 @@ public class RewardTests
 		Assert.True(core.gameObject.activeSelf);
 		Assert.Equal("chili title", core.Find("title").GetComponent<I2.Loc.Localize>().Term);
 		Assert.Equal("ui_icon_large_chili_bomb", core.Find("item").GetComponent<tk2dSprite>().GetCurrentSpriteDef().name);
+		RunScene.NoErrors();
 	});
 }

@@ -4,11 +4,12 @@ using Xunit;
 // J24 upgrade shop, J25 glitch shop and recipes, J26 new game plus and time travel.
 public class ShopTests
 {
-	// J24: the tab shows its cards; tapping a card opens it on the detail card; Buy pays gold for a level.
+	// J24: the tab shows its cards; tapping a card opens it on the detail card; Buy pays gold for a level. With no
+	// pop-tart the counter's tray stays hidden, and the card opens again with nothing logged as an error.
 	[Fact]
 	public void UpgradeShopBrowseAndBuyWithGold() => Fresh.Run(() =>
 	{
-		ShopScene.Boot("sc_shop", "pop_pinataUpgraded");
+		ShopScene.Boot("sc_shop", "pop_pinataUpgraded", "poptartNotif", "poptartNotif2");
 		var p = SaveObject.Get<Progress>();
 		p.golds = 1600;
 		p.isStrengthUnlocked = p.isStrengthUnlockedNew = true;
@@ -38,6 +39,14 @@ public class ShopTests
 		Assert.False(card.Find("buyable").gameObject.activeSelf);
 		Assert.False(ShopScene.badge.transform.Find("visual").gameObject.activeSelf);
 		Assert.Contains("\"strength\":1", PlayerPrefs.GetString(SaveObject.saveName));
+
+		Engine.Run(1);
+		Assert.Equal("0", UI.Get<tk2dTextMesh>("poptarts").text);
+		Assert.False(UI.Get("poptarts").transform.parent.gameObject.activeSelf);
+		ShopScene.card.Select();
+		Engine.Run(0.5f);
+		Assert.Equal("1", UI.Get("sc_shop").transform.Find("extension/level").GetComponent<tk2dTextMesh>().text);
+		RunScene.NoErrors();
 	});
 
 	// J24 rules: the last level completes the shop (buffed out), which opens one overclock level at the shared
@@ -45,7 +54,7 @@ public class ShopTests
 	[Fact]
 	public void OverclockAfterCompletionAndPopTartConsumable() => Fresh.Run(() =>
 	{
-		ShopScene.Boot("sc_shop", "pop_pinataUpgraded");
+		ShopScene.Boot("sc_shop", "pop_pinataUpgraded", "poptartNotif", "poptartNotif2");
 		var p = SaveObject.Get<Progress>();
 		p.golds = 1500000000L + 3000000000L;
 		p.strength = 8;
@@ -77,6 +86,7 @@ public class ShopTests
 		Assert.Equal(1, (int)p.paparazziPepper);
 		Assert.Equal(0, (int)p.popTarts);
 		Assert.Equal(0L, (long)p.golds);
+		RunScene.NoErrors();
 	});
 
 	// A shop page destroyed (its pack unloaded) and built again: the old item must not light the tab badge, nor
@@ -84,7 +94,7 @@ public class ShopTests
 	[Fact]
 	public void DestroyedShopItemNoLongerAnswers() => Fresh.Run(() =>
 	{
-		ShopScene.Boot("sc_shop", "pop_pinataUpgraded");
+		ShopScene.Boot("sc_shop", "pop_pinataUpgraded", "poptartNotif", "poptartNotif2");
 		var p = SaveObject.Get<Progress>();
 		p.golds = 100;
 		Transform tab = ShopScene.Shop();
@@ -103,6 +113,7 @@ public class ShopTests
 		Assert.False(FPI.inst.firstOpponentTuto);
 		Master.caller.Call("ResetOnNewRift");
 		Assert.Equal(1, (int)p.opponent2);
+		RunScene.NoErrors();
 	});
 
 	// J25: the glitch shop lists every mod; Buy spends recipe pieces and switches the mod on; the switch turns an
@@ -153,6 +164,7 @@ public class ShopTests
 		Assert.False(thumb.transform.Find("bt_unlock").gameObject.activeSelf);
 		thumb.transform.Find("bt_open").GetComponent<UIButton>().Select();
 		Assert.True(UI.GetPage("sc_tacos").isShown);
+		RunScene.NoErrors();
 	});
 
 	// J26: candies earned this game fly into the pool, are spent on perks, and time travel starts a new game that
@@ -199,5 +211,6 @@ public class ShopTests
 		Assert.True(UI.GetPage("TimeTravelCutscene").isShown);
 		Engine.Run(13);
 		Assert.True(UI.GetPage("comicStrip_begin2").isShown);
+		RunScene.NoErrors();
 	});
 }

@@ -79,20 +79,22 @@ namespace UnityEngine
 			InChildren<T>(includeInactive || activeInHierarchy, includeInactive, list);
 			return list.ToArray();
 		}
+		// as the engine does, the object called on is always searched; inactive children (and what they hold) only with includeInactive
 		T InChildren<T>(bool active, bool includeInactive, List<T> all)
 		{
-			if (!active) return default(T);
 			for (int i = 0; i < comps.Count; i++)
 				if (comps[i] is T)
 				{
 					if (all == null) return (T)(object)comps[i];
 					all.Add((T)(object)comps[i]);
 				}
+			if (!active) return default(T);
 			List<Transform> kids = tr.kids;
 			for (int i = 0; i < kids.Count; i++)
 			{
 				GameObject k = kids[i].go;
-				T found = k.InChildren<T>(includeInactive || k.self, includeInactive, all);
+				if (!includeInactive && !k.self) continue;
+				T found = k.InChildren<T>(true, includeInactive, all);
 				if (all == null && found != null) return found;
 			}
 			return default(T);

@@ -8,9 +8,11 @@ using UnityEngine;
 
 public static class RewardScene
 {
-	/// <summary>Builds the UIRoot with the reward parts (plus what more adds), wakes the UI and runs to the title screen.</summary>
+	/// <summary>Builds the UIRoot with the reward parts (plus what more adds), wakes the UI and runs to the title screen
+	/// (the Console captured for RunScene.Errors).</summary>
 	public static void Start(Action<Transform> more = null)
 	{
+		RunScene.Capture();
 		Transform root = Program.BuildUIRoot("pop_getChest", "pop_secondChance", "pop_noAdavailable", "ShaderForChest", "sc_chest",
 			"pop_chestUnlockFirst", "pop_chestNeedMoreKeys", "pop_pinataTimeUnlocked", "pop_pinataUpgraded", "pop_pinataUnavailable",
 			"pop_pinataUnavailableTime", "sc_timedPinatas", "pinata", "pop_pushNotif", "sc_pinata", "sc_newSale").transform;

@@ -7,6 +7,7 @@
 // RunScene.Prefab(path, ...) registers a pooled prefab (a Puppet and the given components) and returns it.
 // RunScene.Enemy(path, type, special) registers a gummy prefab (FakeCollider, sprite, the BasicEnemy type).
 // RunScene.Errors            what the engine logged as exceptions and errors since Boot (Console is captured); NoErrors() asserts none.
+// RunScene.Capture()         captures the Console from now on (Boot does it; the other scenes' boots too).
 using System;
 using System.IO;
 using System.Linq;
@@ -77,9 +78,15 @@ public static class RunScene
 		"StompRegenPart_00 StompRegenPart_01 StompRegenPart_02 cashFlyingPart cashWalkerPart explosiveFlyingPart explosiveWalkerPart " +
 		"fireworkAlone FireworkPart Doors/normal_hole enemies/01_base/policeHurtMC enemies/PunchGlove enemies/99_misc/BigSmackExplosion sparkleWizardParticler ui/crit Doors/doorBreak";
 
-	public static void Boot(params string[] morePages)
+	/// <summary>Captures the Console (what the engine logs) from now on, for Log and Errors.</summary>
+	public static void Capture()
 	{
 		Console.SetOut(log = new StringWriter());
+	}
+
+	public static void Boot(params string[] morePages)
+	{
+		Capture();
 		Transform root = Program.BuildUIRoot(Pages.Concat(morePages).ToArray()).transform;
 		Resources.Register("pointer", new GameObject("pointer"));
 		Hud(root);

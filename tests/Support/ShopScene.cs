@@ -1,9 +1,11 @@
 // The shops' scene parts (the engine's part: scenes and prefabs are not written), built with the game's own components.
-// ShopScene.Boot(pages)            UIRoot with the pages, title screen reached (save loaded, missions started).
+// ShopScene.Boot(pages)            UIRoot with the pages, title screen reached (save loaded, missions started); the
+//                                  Console captured for RunScene.Errors.
 // ShopScene.Add(parent, name, ...) an object with components (UI layer; a button's function "" unless set); under a
 //                                  hidden page they wake when the page is shown.
 // ShopScene.Text(parent, name)     a named text that UI.Get<tk2dTextMesh>(name) finds.
-// ShopScene.Shop()                 page sc_shop: tab "mainShop", grid card 0, detail card with Buy, tab badge, key counter.
+// ShopScene.Shop()                 page sc_shop: tab "mainShop", grid card 0, detail card with Buy, tab badge, key counter,
+//                                  the money and pop-tart counters (each in its tray; Boot with the poptartNotif pages).
 // ShopScene.Item(tab, stat, ...)   a ShopItem for a Progress level field.
 // ShopScene.Mods()                 page sc_modShop with its ListOfMods and the row prefab; the hub's piece counters and badges.
 // ShopScene.Recipe(page, id, n)    a recipe thumb needing n pieces, its buttons wired to FPI.unlockRecipe/openRecipe.
@@ -20,6 +22,7 @@ public static class ShopScene
 
 	public static void Boot(params string[] pages)
 	{
+		RunScene.Capture();
 		Program.BuildUIRoot(pages);
 		Resources.Register("pointer", new GameObject("pointer"));
 		Transform ui = UI.instance.transform;
@@ -79,6 +82,8 @@ public static class ShopScene
 		badge.GetComponent<ShopNotification>().toEcho = "checkCanBeBoughtmainShop";
 		Add(badge.transform, "visual");
 		Text(shop, "KeyText1");
+		Add(Add(shop, "moneyTray").transform, "money", typeof(UIItem), typeof(tk2dTextMesh), typeof(ShopMoneyField));
+		Text(Add(shop, "poptartTray").transform, "poptarts");
 		var key = new GameObject("KeyForChest");
 		Resources.Register("KeyForChest", key);
 		key.AddComponent<Puppet>();

@@ -1,4 +1,4 @@
-// Stands in for the engine's UnityEngine.Social and UnityEngine.SocialPlatforms: the platform (the engine's Local one, or Google Play Games once activated) never signs in; sign-in answers false and leaderboard scores answer false on the next frame; achievement progress is accepted and recorded in StandInLog.
+// Stands in for the engine's UnityEngine.Social and UnityEngine.SocialPlatforms: the platform (the engine's Local one, or Google Play Games once activated) never signs in; sign-in answers false and leaderboard scores answer false on the next frame; achievement progress is recorded in StandInLog and answers false on the next frame, as a signed-out platform does.
 using System;
 
 namespace UnityEngine
@@ -65,7 +65,7 @@ namespace UnityEngine.SocialPlatforms
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
 			StandInLog.Add("Social.ReportProgress", achievementID, progress);
-			StandInFrame.Later(() => callback(true));
+			StandInFrame.Later(() => callback(false));
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)
