@@ -545,7 +545,7 @@ public partial class MainChar : BasicSimpleEntity
 			{
 				CakePartManager.currentManager.fixedUpdate();
 			}
-		}, "justToBeSure", GameState.Player1, 0, UpdatePhase.Fixed);
+		}, "justToBeSure", GameState.Play, 0, UpdatePhase.Fixed);
 		if (reason != "rift")
 		{
 			base.transform.rotation = Quaternion.Euler(Vector3.zero);
