@@ -66,8 +66,8 @@ public class SaveTests
 		Assert.True(UI.GetPage("sc_titleScreen").isShown);
 	});
 
-	// J09: the settings page shows the saved volumes; dragging a slider sets its volume until the
-	// finger lifts.
+	// J09: the settings page shows the saved volumes (a new game's at full); dragging a slider sets
+	// its volume until the finger lifts.
 	[Fact]
 	public void SlidersShowAndSetTheVolumes() => Fresh.Run(() =>
 	{
@@ -84,6 +84,7 @@ public class SaveTests
 		FPI.inst.ShowSettings(null);
 		Engine.Frame();
 		Assert.Equal(-1, bgm.peg.position.x, 3);
+		Assert.Equal(2, sfx.peg.position.x, 3);
 
 		Input.mousePosition = Screen(1);
 		FrameworkScene.Tap();
