@@ -156,7 +156,8 @@ public class ShopTests
 	});
 
 	// J26: candies earned this game fly into the pool, are spent on perks, and time travel starts a new game that
-	// keeps the perks, the mods and half the recipe pieces (rounded up); the cutscene plays, then the new game's comic.
+	// keeps the perks, the mods, half the recipe pieces (rounded up) and the spent and earned totals; the cutscene
+	// plays, then the new game's comic.
 	[Fact]
 	public void NewGamePlusSpendCandiesAndTimeTravel() => Fresh.Run(() =>
 	{
@@ -170,6 +171,9 @@ public class ShopTests
 		p.strength = 4;
 		p.unlockedMods.Add("zoomOut");
 		p.activeMods.Add("zoomOut");
+		var k = SaveObject.Get<KongStats>();
+		k.spent = 4321;
+		k.earn = 8765;
 		ShopScene.TimeTravel();
 		FPI.inst.ShowNewGamePlusScreen(null);
 		Transform page = UI.Get("sc_newGamePlusShop").transform;
@@ -195,6 +199,8 @@ public class ShopTests
 		Assert.Equal(4, (int)p.recipePieces);
 		Assert.Equal(2, (int)p.candiesTotal);
 		Assert.Equal(new[] { "zoomOut" }, p.activeMods);
+		Assert.Equal(4321L, k.spent);
+		Assert.Equal(8765L, k.earn);
 		Engine.Run(1);
 		Assert.True(UI.GetPage("TimeTravelCutscene").isShown);
 		Engine.Run(13);

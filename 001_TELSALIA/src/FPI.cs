@@ -3886,6 +3886,8 @@ public class FPI : MonoBehaviour {
 		keep.sp = sp;
 		keep.dc = dc;
 		keep.pb = pb;
+		keep.spent = spent;
+		keep.earn = earn;
 		keep.earn2 = earn22;
 		keep.earn3 = earn32;
 		ShowTimeTravelCutscene();
