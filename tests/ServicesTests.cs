@@ -165,7 +165,7 @@ public class ServicesTests
 	// J33: at start Kongregate gets the "initialized" event, with the player's common properties,
 	// and stat; the Google Play sign-in fails, which turns automatic sign-in off, and the
 	// game-services button fails the same way; no achievement is reported; the cloud popup offers
-	// the cloud; the high scores open in Kongregate's window.
+	// the cloud, and a cloud load, signed out, fails; the high scores open in Kongregate's window.
 	[Fact]
 	public void KongregateStartReportGooglePlaySignedOut() => Fresh.Run(() =>
 	{
@@ -183,6 +183,10 @@ public class ServicesTests
 		Assert.Empty(S.Log("Social.ReportProgress"));
 		S.Tap("ShowCloudPopUp");
 		Assert.True(UI.GetPage("pop_useCloud").isShown);
+		bool failed = false;
+		GooglePlayCloudSave.FailCallback = () => failed = true;
+		GooglePlayCloudSave.Instance.LoadFromCloud(SaveObject.saveName);
+		Assert.True(failed);
 		S.Tap("ShowHiScores");
 		Assert.Equal("high_scores", S.Log("Kongregate.Mobile.OpenKongregateWindow").Single()[1]);
 	});
