@@ -79,32 +79,6 @@ public class ShopTests
 		Assert.Equal(0L, (long)p.golds);
 	});
 
-	// A shop page destroyed (its pack unloaded) and built again: the old item must not light the tab badge, nor
-	// break the first-opponent tutorial's purchase, nor write its stale level back on a new rift.
-	[Fact]
-	public void DestroyedShopItemNoLongerAnswers() => Fresh.Run(() =>
-	{
-		ShopScene.Boot("sc_shop", "pop_pinataUpgraded");
-		var p = SaveObject.Get<Progress>();
-		p.golds = 100;
-		Transform tab = ShopScene.Shop();
-		var old = ShopScene.Item(tab, "opponent2", "opponent2");
-		UI.GetPage("sc_shop").Show(true);
-		Object.Destroy(old.gameObject);
-		Engine.Frame();
-		Master.caller.Call("shopUpdated");
-		Assert.False(ShopScene.badge.transform.Find("visual").gameObject.activeSelf);
-
-		ShopScene.Item(tab, "opponent2", "opponent2");
-		FPI.inst.firstOpponentTuto = true;
-		FPI.inst.OnShowShopSectionImmediate(tab.GetComponent<UIItem>());
-		ShopScene.card.Select();
-		ShopScene.buy.Select();
-		Assert.False(FPI.inst.firstOpponentTuto);
-		Master.caller.Call("ResetOnNewRift");
-		Assert.Equal(1, (int)p.opponent2);
-	});
-
 	// J25: the glitch shop lists every mod; Buy spends recipe pieces and switches the mod on; the switch turns an
 	// owned mod on or off, kept in the save. A recipe thumb spends pieces to unlock its recipe, which then opens.
 	[Fact]

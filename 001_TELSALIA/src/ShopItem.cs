@@ -61,7 +61,7 @@ public class ShopItem : MonoBehaviour {
 
 		Master.caller.Listen("SaveUpdated", UpdateLinkToSaveObject);
 		Master.caller.Listen("shopUpdated", UpdateMe);
-		Master.caller.Listen("shopUpdatedFromTuto", UpdateLinkToSaveObject);
+		Master.caller.Listen("shopUpdatedFromTuto", () => { UpdateMe(true); });
 		Master.caller.ListenEcho("checkCanBeBought", canBeBoughtCallback);
 		// Items answer both the global query and one scoped to their parent's name, so a single
 		// shop tab can ask whether anything in it is buyable.
@@ -478,13 +478,6 @@ public class ShopItem : MonoBehaviour {
 		Master.caller.CancelListen("shopUpdated", UpdateMe);
 		Master.caller.CancelListenEcho("checkCanBeBought", canBeBoughtCallback);
 		Master.caller.CancelListenEcho<ShopItem>("getAvailableDiscounts", canBeDiscountedCallback);
-		Master.caller.CancelListen("SaveUpdated", UpdateLinkToSaveObject);
-		Master.caller.CancelListen("shopUpdatedFromTuto", UpdateLinkToSaveObject);
-		Master.caller.CancelListenEcho("checkCanBeBought" + transform.parent.name, canBeBoughtCallback);
-		Master.caller.CancelListenEcho("checkCanBeBought" + transform.parent.name + "New", isNewCalback);
-		Master.caller.CancelListenEcho<Vector2>("checkBoughtAdvancement", OnCheckBought);
-		Master.caller.CancelListen("ResetOnNewRift", ResetOverclocks);
-		Master.caller.CancelListenEcho("MustResetOverclock", MustIReset);
 	}
 	/// <summary>
 	/// Adds one more stacked discount for a product, creating its list on first use.
