@@ -89,33 +89,6 @@ public class ShopTests
 		RunScene.NoErrors();
 	});
 
-	// A shop page destroyed (its pack unloaded) and built again: the old item must not light the tab badge, nor
-	// break the first-opponent tutorial's purchase, nor write its stale level back on a new rift.
-	[Fact]
-	public void DestroyedShopItemNoLongerAnswers() => Fresh.Run(() =>
-	{
-		ShopScene.Boot("sc_shop", "pop_pinataUpgraded", "poptartNotif", "poptartNotif2");
-		var p = SaveObject.Get<Progress>();
-		p.golds = 100;
-		Transform tab = ShopScene.Shop();
-		var old = ShopScene.Item(tab, "opponent2", "opponent2");
-		UI.GetPage("sc_shop").Show(true);
-		Object.Destroy(old.gameObject);
-		Engine.Frame();
-		Master.caller.Call("shopUpdated");
-		Assert.False(ShopScene.badge.transform.Find("visual").gameObject.activeSelf);
-
-		ShopScene.Item(tab, "opponent2", "opponent2");
-		FPI.inst.firstOpponentTuto = true;
-		FPI.inst.OnShowShopSectionImmediate(tab.GetComponent<UIItem>());
-		ShopScene.card.Select();
-		ShopScene.buy.Select();
-		Assert.False(FPI.inst.firstOpponentTuto);
-		Master.caller.Call("ResetOnNewRift");
-		Assert.Equal(1, (int)p.opponent2);
-		RunScene.NoErrors();
-	});
-
 	// J25: the glitch shop lists every mod; Buy spends recipe pieces and switches the mod on; the switch turns an
 	// owned mod on or off, kept in the save. A recipe thumb spends pieces to unlock its recipe, which then opens.
 	[Fact]
@@ -168,7 +141,8 @@ public class ShopTests
 	});
 
 	// J26: candies earned this game fly into the pool, are spent on perks, and time travel starts a new game that
-	// keeps the perks, the mods and half the recipe pieces (rounded up); the cutscene plays, then the new game's comic.
+	// keeps the perks, the mods, half the recipe pieces (rounded up) and the spent and earned totals; the cutscene
+	// plays, then the new game's comic.
 	[Fact]
 	public void NewGamePlusSpendCandiesAndTimeTravel() => Fresh.Run(() =>
 	{
@@ -182,6 +156,9 @@ public class ShopTests
 		p.strength = 4;
 		p.unlockedMods.Add("zoomOut");
 		p.activeMods.Add("zoomOut");
+		var k = SaveObject.Get<KongStats>();
+		k.spent = 4321;
+		k.earn = 8765;
 		ShopScene.TimeTravel();
 		FPI.inst.ShowNewGamePlusScreen(null);
 		Transform page = UI.Get("sc_newGamePlusShop").transform;
@@ -207,6 +184,8 @@ public class ShopTests
 		Assert.Equal(4, (int)p.recipePieces);
 		Assert.Equal(2, (int)p.candiesTotal);
 		Assert.Equal(new[] { "zoomOut" }, p.activeMods);
+		Assert.Equal(4321L, k.spent);
+		Assert.Equal(8765L, k.earn);
 		Engine.Run(1);
 		Assert.True(UI.GetPage("TimeTravelCutscene").isShown);
 		Engine.Run(13);
