@@ -47,6 +47,7 @@ public class DebriefTests
 		Assert.Contains("\"golds\":4000", PlayerPrefs.GetString(SaveObject.saveName));
 		Assert.Equal("1,234", Object.FindObjectOfType<HiDistance>().GetComponentInChildren<tk2dTextMesh>().text);
 		Assert.Contains(StandInLog.Calls, c => (string)c[0] == "Kongregate.Stats.Submit" && (string)c[1] == "maxdistance" && (long)c[2] == 1234);
+		RunScene.NoErrors();
 	});
 
 	// The skip button: pressed before the first card it does nothing; pressed while the double golds
@@ -75,6 +76,7 @@ public class DebriefTests
 		Engine.Run(3);
 		Assert.Equal("1,500", DebriefScene.Text("fieldTotalCashThisRun"));
 		Assert.Equal(1500, (long)SaveObject.Get<Progress>().golds);
+		RunScene.NoErrors();
 	});
 
 	// The unlock chain: one popup per queued milestone, each closing brings the next, then the debrief.
@@ -104,6 +106,7 @@ public class DebriefTests
 		Assert.False(pop.isShown);
 		Assert.True(Shown("sc_debrief"));
 		Assert.Empty(GameMaster.playerStats.specialEvents);
+		RunScene.NoErrors();
 	});
 
 	static void Call(MainChar mc, string method, params object[] args)
@@ -137,5 +140,6 @@ public class DebriefTests
 		Engine.Run(1);
 		Assert.True(mc.isDead);
 		Assert.False(UI.GetPage("sc_missionsInDebrief").isShown);
+		RunScene.NoErrors();
 	});
 }

@@ -113,5 +113,6 @@ public class MissionTests
 		Assert.Equal(1, MissionMaster2.Get("achiev_15_title").progress);
 		Assert.Equal("0", UI.Get<MissionCandies>("sc_missionsInDebrief").GetComponent<tk2dTextMesh>().text);
 		// next come the tier's reward cards (ui/bonusTicket, the pinatas' prize cards), not built here
+		RunScene.NoErrors();
 	});
 }

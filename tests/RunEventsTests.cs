@@ -132,6 +132,7 @@ public class RunEventsTests
 		Assert.Equal(0, (int)p.chiliBomb);
 		Assert.True(MainChar.instance.generalSpeed > 50);
 		Assert.False(GameMaster.caller.Echo("isThereAChiliHere"));
+		RunScene.NoErrors();
 	});
 
 	// J17 rule: after a mini-game gummy (types "miniGame1" and "miniGame2") the next roll waits 1.3 times its gap.
@@ -147,6 +148,7 @@ public class RunEventsTests
 		s.distForNextSpawn = 0;
 		Assert.True(s.updateSpawn());
 		Assert.Equal(1300, s.distForNextSpawn);
+		RunScene.NoErrors();
 	});
 
 	// J20: time attack is toggled on the launch screen (the banner shows), and switching luchador there (the glitch
@@ -175,6 +177,7 @@ public class RunEventsTests
 		Engine.Run(5);
 		Assert.Equal(-10, GameHelper.instance.currentStep);
 		Assert.Equal("00:30", UI.Get<tk2dTextMesh>("timeAttackHud").text);
+		RunScene.NoErrors();
 	});
 
 	// J21: on the first launch the slide pointer shows; after the fling it goes, and the stomp popup comes (the first
@@ -191,6 +194,7 @@ public class RunEventsTests
 		Assert.False(UI.GetPage("SlidePointer").isShown);
 		Assert.False(SaveObject.Get<Progress>().firstLaunch);
 		Assert.Equal(1, MainChar.instance.stompPoints);
+		RunScene.NoErrors();
 	});
 
 	// J17 and J18: a run that reaches the first milestone: the spawner puts gummies ahead, the speedometer reads the
@@ -215,5 +219,6 @@ public class RunEventsTests
 		Assert.Contains(1, p.listOfCaughtSpecials);
 		Assert.True(peg.Find("hide").GetComponent<Renderer>().enabled);
 		Assert.Single(Object.FindObjectsOfType<NotificationStar>());
+		RunScene.NoErrors();
 	});
 }

@@ -31,6 +31,7 @@ public class SpecialsTests
 		var entered = Enter(path, state, special, height);
 		for (int i = 0; i < 1800 && MainChar.instance.currentState == entered; i++) Engine.Frame();
 		Assert.NotSame(entered, MainChar.instance.currentState);
+		Engine.Run(3);
 		RunScene.NoErrors();
 	}
 

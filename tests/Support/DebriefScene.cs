@@ -16,6 +16,7 @@ public static class DebriefScene
 	/// </summary>
 	public static void Build()
 	{
+		RunScene.Capture();
 		Program.BuildUIRoot();
 		Resources.Register("pointer", new GameObject("pointer"));
 		Assert.NotNull(UI.instance);

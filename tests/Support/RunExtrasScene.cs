@@ -34,7 +34,7 @@ public static class RunExtrasScene
 	}
 
 	/// <summary>The debrief's missions page (with nothing to pick) and its candy gauges and fields, the first candy's
-	/// popup, the time-candy star, and the candy that flies into a gauge's count.</summary>
+	/// popup, and the candy that flies into a gauge's count.</summary>
 	public static void Candies()
 	{
 		Transform root = UI.instance.transform;
@@ -57,7 +57,6 @@ public static class RunExtrasScene
 		closed.trigger = ReactionTrigger.Hide;
 		RunScene.Add(root, "missionContinue", typeof(UIItem));
 		RunScene.Add(RunScene.Add(root, "candyIcon").transform, "candyIconInMissions", typeof(UIItem));
-		RunScene.Prefab("ui/notificationCandy", typeof(tk2dSprite), typeof(Chronos.Timeline), typeof(NotificationStar)).GetComponent<NotificationStar>().isCandy = true;
 		RunScene.Prefab("candyForBar", typeof(CandyForBar));
 	}
 

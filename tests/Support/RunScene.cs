@@ -224,10 +224,8 @@ public static class RunScene
 		Add(ad.transform, "pinataParticler", typeof(ParticleSystem));
 		Add(ad.transform, "pinataPower", typeof(MeshRenderer));
 		Enemy("enemies/CandyWrappedGummy", typeof(EnemyCandyWrapped), SpecialEnemyType.candyWrapped);
-		foreach (string v in "drill Barrel honey Genie pepper pogo CandyWrapped Nyan flappy".Split(' '))
-			Prefab("enemies/02_particles/" + v + "PartGummy", typeof(FakeCollider), typeof(EnemyVictim));
-		foreach (string v in new[] { "enemies/03_victims/VictimFlyingEnemy", "enemies/03_victims/VictimGroundEnemy" })
-			Prefab(v, typeof(FakeCollider), typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(EnemyVictim));
+		foreach (string v in "02_particles/drill 02_particles/Barrel 02_particles/honey 02_particles/Genie 02_particles/pepper 02_particles/pogo 02_particles/CandyWrapped 02_particles/Nyan 02_particles/flappy 03_victims/VictimFlyingEnemy 03_victims/VictimGroundEnemy".Split(' '))
+			Prefab("enemies/" + v + (v.StartsWith("02") ? "PartGummy" : ""), typeof(FakeCollider), typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(EnemyVictim));
 		Enemy("enemies/FlappyChest", typeof(FlappyChest));
 		Enemy("enemies/StompsGoal", typeof(EnemyStompGoal), SpecialEnemyType.stompGoal);
 		var card = Enemy("enemies/GenieCard", typeof(GenieCard), SpecialEnemyType.genieCard);
@@ -237,6 +235,8 @@ public static class RunScene
 		typeof(Pooled).GetField("poolPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(flated, "enemies/BalloonFlated");
 		foreach (Type bag in new[] { typeof(NyanHolidayLikeCashbag), typeof(PinataLikeCashbag), typeof(CandyWrappedLikeCashbag) })
 			Prefab("MainCharEffects/" + bag.Name, typeof(Chronos.Timeline), typeof(tk2dSprite), bag);
+		Add(((GameObject)Resources.Load("MainCharEffects/PinataLikeCashbag")).transform, "power", typeof(MeshRenderer));
+		Prefab("fairies/Pinata", typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(Pinata));
 		Prefab("MainCharEffects/NyanEasterLikeCashbag", typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(NyanHolidayLikeCashbag));
 		Prefab("enemies/BalloonDeflate", typeof(FakeCollider), typeof(tk2dSprite));
 		Prefab("MainCharEffects/worm", typeof(Worm));
@@ -244,6 +244,7 @@ public static class RunScene
 		Prefab("MainCharEffects/BombCardLikeCashbag", typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(BombLikeCashbag));
 		foreach (string n in new[] { "ui/notificationStar", "ui/notificationStarRift", "ui/notificationRift" })
 			Prefab(n, typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(NotificationStar));
+		Prefab("ui/notificationCandy", typeof(tk2dSprite), typeof(Chronos.Timeline), typeof(NotificationStar)).GetComponent<NotificationStar>().isCandy = true;
 		Prefab("MainCharEffects/CashBag", typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(CashBag));
 		Prefab("MainCharEffects/CashBagDoor", typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(CashBag));
 		var chest = Prefab("MainCharEffects/CashChest", typeof(Chronos.Timeline), typeof(tk2dSprite));
