@@ -224,8 +224,10 @@ public static class RunScene
 		Add(ad.transform, "pinataParticler", typeof(ParticleSystem));
 		Add(ad.transform, "pinataPower", typeof(MeshRenderer));
 		Enemy("enemies/CandyWrappedGummy", typeof(EnemyCandyWrapped), SpecialEnemyType.candyWrapped);
-		foreach (string v in "02_particles/drill 02_particles/Barrel 02_particles/honey 02_particles/Genie 02_particles/pepper 02_particles/pogo 02_particles/CandyWrapped 02_particles/Nyan 02_particles/flappy 03_victims/VictimFlyingEnemy 03_victims/VictimGroundEnemy".Split(' '))
-			Prefab("enemies/" + v + (v.StartsWith("02") ? "PartGummy" : ""), typeof(FakeCollider), typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(EnemyVictim));
+		// the victims and the special gummies' part gummies (victims too, with their sprite)
+		foreach (string v in "drill Barrel honey Genie pepper pogo CandyWrapped Nyan flappy".Split(' ').Select(v => "enemies/02_particles/" + v + "PartGummy")
+			.Concat(new[] { "enemies/03_victims/VictimFlyingEnemy", "enemies/03_victims/VictimGroundEnemy" }))
+			Prefab(v, typeof(FakeCollider), typeof(Chronos.Timeline), typeof(tk2dSprite), typeof(EnemyVictim));
 		Enemy("enemies/FlappyChest", typeof(FlappyChest));
 		Enemy("enemies/StompsGoal", typeof(EnemyStompGoal), SpecialEnemyType.stompGoal);
 		var card = Enemy("enemies/GenieCard", typeof(GenieCard), SpecialEnemyType.genieCard);
