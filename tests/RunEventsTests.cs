@@ -7,9 +7,9 @@ using Xunit;
 public class RunEventsTests
 {
 	// J19: the pause button freezes the run under the pause page, resume lets it go; losing the app's focus pauses and
-	// regaining it does not resume; a pause while pausing is barred is ignored. Play again, in one process: restart
-	// from the pause page, restart from the debrief, a run from the title; each launches, flies and ends cleanly. The
-	// shop button leaves the run for the shop.
+	// regaining it does not resume; a pause while pausing is barred is ignored. Play again, in one process, with gummies
+	// near the wrestler in each run: restart from the pause page, restart from the debrief, a run in flight left for the
+	// shop from the pause page, one left for the title, then a run from the title; each launches, flies and ends cleanly.
 	[Fact]
 	public void PauseResumeFocusRestartAndLeave() => Fresh.Run(() =>
 	{
@@ -63,30 +63,38 @@ public class RunEventsTests
 		Engine.Run(2);
 		Assert.NotSame(run, GameHelper.instance);
 
+		// (a run in flight left for the shop, then one left for the title)
 		Flies();
-		EndsInTheDebrief();
-		FPI.inst.GotoTitleScreen();
-		Engine.Run(2);
-		Assert.True(UI.GetPage("sc_titleScreen").isShown);
-		FPI.inst.PlayGame();
-		Engine.Run(2);
-		Flies();
-		EndsInTheDebrief();
-
-		FPI.inst.RestartGameInDebrief(null);
-		Engine.Run(2);
 		FPI.inst.CallPause(null);
 		FPI.inst.GotoShopFromPause(null);
 		Engine.Run(2);
 		Assert.True(UI.GetPage("sc_shop").isShown);
 		Assert.False(GameMaster.ingame);
 		Assert.Equal(GameState.Play, PuppetMaster.gameState);
+		RunScene.NoErrors();
+		FPI.inst.GotoTitleScreen();
+		Engine.Run(2);
+		FPI.inst.PlayGame();
+		Engine.Run(2);
+		Flies();
+		FPI.inst.CallPause(null);
+		FPI.inst.GotoTitleScreen();
+		Engine.Run(2);
+		Assert.True(UI.GetPage("sc_titleScreen").isShown);
+		RunScene.NoErrors();
+		FPI.inst.PlayGame();
+		Engine.Run(2);
+		Flies();
+		EndsInTheDebrief();
 	});
 
+	/// <summary>Flings the wrestler, with gummies on the ground just ahead of him.</summary>
 	static GameHelper Flies()
 	{
 		RunScene.Fling();
-		Engine.Run(1);
+		Engine.Run(0.2f);
+		for (int i = 1; i <= 3; i++) RunScene.Spawn("enemies/01_base/basic1", 150 * i, -600);
+		Engine.Run(0.8f);
 		Assert.True(GameHelper.instance.generalSpeed > 14);
 		RunScene.NoErrors();
 		return GameHelper.instance;

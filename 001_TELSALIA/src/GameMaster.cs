@@ -54,12 +54,14 @@ public static class GameMaster {
 	}
 
 	/// <summary>
-	/// Resumes first if paused, then sends "endGameplay" (on both buses) and goes back to the menus.
+	/// Resumes first if paused, stops the run's wrestler (he stays as the next run's placeholder),
+	/// then sends "endGameplay" (on both buses) and goes back to the menus.
 	/// </summary>
 	public static void EndSession() {
 		if (paused) Resume();
 		ingame = false;
 		allPlaysPuppet.CancelEverything();
+		if (MainChar.instance) MainChar.instance.GetComponent<Puppet>().CancelEverything();
 		PuppetMaster.CycleGameplay();
 		PuppetMaster.gameState = GameState.Play;
 		GameHelper.EndSession();

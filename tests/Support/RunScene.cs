@@ -4,7 +4,7 @@
 // RunScene.Fling(dx, dy)     press on the wrestler, drag by (dx, dy) screen units and release (the run proper starts ~20 frames later).
 // RunScene.Tap()             a touch on the screen: pressed for a frame, then lifted.
 // RunScene.Spawn(path, dx, y) a gummy from the registered prefab, dx ahead of the wrestler at height y, moving as the spawner starts it.
-// RunScene.Prefab(path, ...) registers a pooled prefab (a Puppet and the given components) and returns it.
+// RunScene.Prefab(path, ...) registers a prefab (a Puppet and the given components), pooled at the run's end, and returns it.
 // RunScene.Enemy(path, type, special) registers a gummy prefab (FakeCollider, sprite, the BasicEnemy type).
 // RunScene.Errors            what the engine logged as exceptions and errors since Boot (Console is captured); NoErrors() asserts none.
 // RunScene.Capture()         captures the Console from now on (Boot does it; the other scenes' boots too).
@@ -36,6 +36,7 @@ public static class RunScene
 		Resources.Register(path, go);
 		if (!types.Any(t => typeof(Puppet).IsAssignableFrom(t))) go.AddComponent<Puppet>();
 		foreach (Type t in types) go.AddComponent(t);
+		go.GetComponent<Puppet>().onEndGameplay = ChangeSceneReaction.Pool;
 		return go;
 	}
 
@@ -188,8 +189,7 @@ public static class RunScene
 		foreach (string b in Blanks.Split(' '))
 		{
 			if (b.Contains('/')) dir = b.Substring(0, b.LastIndexOf('/') + 1);
-			Prefab(b.Contains('/') ? b : dir + b, typeof(ParticlePuppet), typeof(ParticleSystem), typeof(Explosion), typeof(NormalParticleExplosion), typeof(EnemySplurt))
-				.GetComponent<Puppet>().onEndGameplay = ChangeSceneReaction.Pool;
+			Prefab(b.Contains('/') ? b : dir + b, typeof(ParticlePuppet), typeof(ParticleSystem), typeof(Explosion), typeof(NormalParticleExplosion), typeof(EnemySplurt));
 		}
 		var basic = Enemy("enemies/01_base/basic1", typeof(BasicEnemy)).GetComponent<BasicEnemy>();
 		basic.isBasicColor = true;
