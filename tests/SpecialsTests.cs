@@ -61,6 +61,29 @@ public class SpecialsTests
 		RunScene.NoErrors();
 	});
 
+	// J14: a special gummy killed without being caught (here by a blast) still counts as a special kill and bursts its
+	// parts, also at a quality below 4, which draws no splatter.
+	[Fact]
+	public void ABlastedSpecialCountsAsASpecialKillAtLowQuality() => Fresh.Run(() =>
+	{
+		RunScene.Boot();
+		SaveObject.Get<Progress>().firstLaunch = false;
+		GameMaster.settings.quality = 3;
+		RunScene.Play();
+		RunScene.Fling();
+		Engine.Run(1);
+		int kills = 0;
+		MissionMaster2.caller.Listen("specialKill", () => kills++);
+		var flappy = RunScene.Spawn("enemies/Flappy", 2000, -600);
+		flappy.isSpecial = true; // as the game's prefab marks it, with a splurt colour
+		flappy.splurtColor = Color.white;
+		flappy.getExploded();
+		Engine.Run(0.5f);
+		Assert.Equal(1, kills);
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("FlappyKeyPart"));
+		RunScene.NoErrors();
+	});
+
 	// J14: the drill's moles throw dirt; pausing the game stops it, resuming starts it again.
 	[Fact]
 	public void PausingStopsTheMolesDirt() => Fresh.Run(() =>

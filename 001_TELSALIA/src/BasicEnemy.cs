@@ -684,10 +684,11 @@ public class BasicEnemy : BasicSimpleEntity {
 			}
 			return;
 		}
-		// Below quality 4 no splatter is drawn at all. This pools even specials, which are also
-		// pooled by dieFinish.
+		// Below quality 4 no splatter is drawn at all. Specials are left for dieFinish to pool.
 		if (GameMaster.settings.quality <4) {
-			pup.Pool ();
+			if (!specialHadBeenKilled) {
+				pup.Pool ();
+			}
 			return;
 		}
 		ParticleSystem s;
