@@ -46,6 +46,12 @@ public class RiftEndingTests
 		p.reachedBag = p.portalOpenedOnce = p.portalOpen = p.newRift = true;
 		p.rift = 3;
 		p.cakecarver = 7;
+		// the ten doors before the rift's own (its step is 10) are saved
+		for (int i = 0; i < 10; i++)
+		{
+			p.doors.Add(null);
+			p.doorAssets.Add(null);
+		}
 		RiftEndingScene.PlayWithPortal(700);
 		RunScene.Fling();
 		Engine.Run(1);

@@ -124,7 +124,7 @@ public class CakePartManager : MonoBehaviour {
 					prog.doors.Add(null);
 					replaced = true;
 				}
-				if (replaced) {
+				if (replaced || prog.doors.Count == currentStep) {
 					prog.doors.Add(door);
 				} else {
 					prog.doors[currentStep] = door;
@@ -151,7 +151,7 @@ public class CakePartManager : MonoBehaviour {
 					prog.doorAssets.Add(null);
 					replaced = true;
 				}
-				if (replaced) {
+				if (replaced || prog.doorAssets.Count == currentStep) {
 					prog.doorAssets.Add(new List<int>());
 				} else {
 					prog.doorAssets[currentStep] = new List<int>();
@@ -586,6 +586,7 @@ public class PartSection {
 
 	public void Unload() {
 		CakePartManager.currentManager.graphics.RemoveSection(y, x);
+		positions.Clear();
 		loaded = false;
 	}
 }
