@@ -133,6 +133,11 @@ public class CenterMe : MonoBehaviour {
             GetRends();
 
         int i = allRenderers.Length;
+        if (i == 0)
+        {
+            minX = maxX = transform.position.x;
+            maxY = minY = transform.position.y;
+        }
         while (i --> 0)
         {
             var r = allRenderers[i];
@@ -172,7 +177,7 @@ public class CenterMe : MonoBehaviour {
         var rot = transform.parent.rotation;
         var scale = transform.parent.localScale;
         transform.parent.parent = null;
-        transform.rotation = new Quaternion();
+        transform.parent.rotation = Quaternion.identity;
 
         var bds = GetBounds();
 
