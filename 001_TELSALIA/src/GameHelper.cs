@@ -1321,7 +1321,7 @@ public class GameHelper
 
 		int rounded = (int) CharacterStats.cakecarver;
 
-		float fractional = Mathf.Repeat(rounded, 1f);
+		float fractional = Mathf.Repeat(CharacterStats.cakecarver, 1f);
 		if (riftLevel == 0)
 		{
 			count = currentStep - rounded;
