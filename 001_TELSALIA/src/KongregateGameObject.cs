@@ -1007,12 +1007,13 @@ public class KongregateGameObject : MonoBehaviour, IStoreListener
 			while(i-- >0){
 				var item = result.data[i];
 				if(item.remaining_uses>0){
-					var theItem = item;
-					kongregate.mtx.useItemInstance(item.id, function(result){
+					(function(theItem){
+					kongregate.mtx.useItemInstance(theItem.id, function(result){
 						if(result.success){
 							kongregateUnitySupport.getUnityObject().SendMessage('" + this.name + @"', 'OnPinataUse', theItem.identifier);
 						}
 					});
+					})(item);
 				}
 			}
 		}
