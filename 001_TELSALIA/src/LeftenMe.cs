@@ -36,6 +36,8 @@ public class LeftenMe : MonoBehaviour
 	Vector2 GetBounds(){
 		try{
 			float minX = 10000, maxX = -10000;
+			if(allRenderers.Length == 0) allRenderers = GetComponentsInChildren<Renderer>();
+			if(allRenderers.Length == 0) return lbds;
 			int index = allRenderers.Length;
 			while(index-->0){
 				minX = Mathf.Min(allRenderers[index].bounds.min.x, minX);
