@@ -944,7 +944,10 @@ public partial class MainChar : BasicSimpleEntity
 			MissionMaster2.Call("failLaunch");
 			MissionMaster2.Call("failPerfectLaunch");
 			OnLaunch(CharacterStats.opponentDefendLaunch, "defend");
-			opponent.clip.Stop();
+			if (opponent.clip != null)
+			{
+				opponent.clip.Stop();
+			}
 		}
 		else
 		{
