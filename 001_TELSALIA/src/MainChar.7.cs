@@ -133,10 +133,10 @@ public partial class MainChar : BasicSimpleEntity
         {
             // vY gains up to 10 but never drops. With vY 8 it becomes 18; with vY 20 it stays 20.
             this.vY = Mathf.Max(Mathf.Min(15f, this.vY) + 10f, this.vY);
-            // With stompInDoor below 7 the inner product is negative and Sqrt returns NaN, so this
+            // With stompInDoor below 7 the inner product is held at zero, so this
             // eases only when the level is at least 7. Example: level 11 gives 16, root of root 2.
             // At speed 5 the result is (2 - 1) * 0.4 = 0.4.
-            float num = Mathf.Max(0f, (Mathf.Sqrt(Mathf.Sqrt((float)(((int)SaveObject.Get<Progress>().stompInDoor - 7) * 4))) - this.generalSpeed * 0.2f) * 0.4f);
+            float num = Mathf.Max(0f, (Mathf.Sqrt(Mathf.Sqrt((float)(Mathf.Max(0, (int)SaveObject.Get<Progress>().stompInDoor - 7) * 4))) - this.generalSpeed * 0.2f) * 0.4f);
             // Speed gains up to 10, plus 1.5 per stompInDoor level above 7. Speed 35 at level 9
             // gives 45 + 3 = 48.
             this.generalSpeed = Mathf.Max(Mathf.Min(40f, this.generalSpeed) + 10f, this.generalSpeed) + (float)Mathf.Max(0, (int)SaveObject.Get<Progress>().stompInDoor - 7) * 1.5f;
