@@ -150,6 +150,7 @@ public class MainCharStateInfiniteStomp : MainCharState
         GameMaster.caller.CancelListen("GummyStompGoalEscaped", OnGummyStompGoalEscaped);
 
         pup.CancelWaitToDo("quitSpecial");
+        pup.CancelUpdate("updateBalloon");
 
         StopControlFor(3);
         pup.CancelWaitToDo("putGroundHeightBack");
@@ -192,6 +193,7 @@ public class MainCharStateInfiniteStomp : MainCharState
 		myChar.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, -10));
 		if (balloonFlated) {
 			balloonFlated.GetComponent<Pooled>().Pool();
+			balloonFlated = null;
 		}
 		Puppet.instantiate ("enemies/99_misc/BigSmackExplosion", myChar.transform.position + new Vector3 (0, 0, -10));
 		GameHelper.instance.shaker.Shock(.3f, new Vector2(25, 25), 16, .1f);
