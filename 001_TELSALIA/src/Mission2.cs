@@ -112,16 +112,22 @@ public class Mission2 {
 	/// liveActions for all missions. The update only joins liveActions on the next Activate.
 	/// </summary>
 	public void AddUpdate(Action<Mission2> update){
-		if (_go == null) {
-			_go=new GameObject().AddComponent<MonoBehaviour>();
-			liveActions=new List<Action>();
-			_go.StartCoroutine(UpdateAll());
-			UnityEngine.Object.DontDestroyOnLoad(_go);
-		}
+		EnsureUpdateLoop();
 		if (actions == null) {
 			actions=new List<Action>();
 		}
 		actions.Add(()=>update(this));
+	}
+
+	private static void EnsureUpdateLoop(){
+		if (_go == null) {
+			_go=new GameObject().AddComponent<MonoBehaviour>();
+			UnityEngine.Object.DontDestroyOnLoad(_go);
+		}
+		if (liveActions == null) {
+			liveActions=new List<Action>();
+			_go.StartCoroutine(UpdateAll());
+		}
 	}
 
 	private static IEnumerator UpdateAll(){
@@ -131,7 +137,9 @@ public class Mission2 {
 			// Counting down keeps the loop valid when an action removes itself or earlier entries
 			// from liveActions while running.
 			while(i-->0){//the action might be deleted inside the action
-				liveActions[i]();
+				if(i < liveActions.Count){
+					liveActions[i]();
+				}
 			}
 		}
 	}
@@ -208,7 +216,7 @@ public class Mission2 {
 			}
 			if(baseActions!=null){
 				if(liveActions == null){
-					liveActions=new List<Action>();
+					EnsureUpdateLoop();
 				}
 				int i=baseActions.Count;
 				while(i-->0){//the action might be deleted inside the action
