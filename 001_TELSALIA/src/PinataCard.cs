@@ -50,6 +50,13 @@ public class PinataCard : UIButton
 		Master.caller.CancelListen("rewardReceived", OnRewardReceived);
 	}
 
+	protected override void OnDestroy()
+	{
+		Master.caller.CancelListen("OpenAllCards", OnOpenAllCards);
+		Master.caller.CancelListenEcho("pinataCard?", OnCheckPinataCard);
+		base.OnDestroy();
+	}
+
 	private void OnRewardReceived()
 	{
 		Destroy(gameObject);
