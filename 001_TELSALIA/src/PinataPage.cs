@@ -105,7 +105,7 @@ public class PinataPage : GAFForPage {
 		mc.gotoAndPlay("hit0"+curHit);
 		lastHit=curHit;
 		// The super pack bursts only once, on the first hit of a super piñata.
-		if(isSuper&&!hitYet){
+		if(Loto.isSuper&&!hitYet){
 			hitYet=true;
 			Puppet.instantiate("ui/SuperPack").GetComponent<NormalParticleExplosion>().explode(mc.transform.position+new Vector3(974, -401, -10));	
 		}
