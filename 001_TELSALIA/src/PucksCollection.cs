@@ -229,6 +229,9 @@ public class Puck : MonoBehaviour{
 	// takes height of the complete bar and draws the bg
 	public float height{
 		set{
+			if(bg == null){
+				return;
+			}
 			// because we don't want to get the bounds at the current height, we start off by height one:
 			Vector3 scale = bg.scale;
 			scale.y = 1;
