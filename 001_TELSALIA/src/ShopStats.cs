@@ -160,10 +160,10 @@ public class ShopStats {
 								 
 	/// <summary>
 	/// Returns the last icon of the row after the saved chestLevel; at chest level 10 or above,
-	/// index 11 is past the end of the 11 rows and throws.
+	/// the last of the 11 rows is used.
 	/// </summary>
 	public static string nextChest() {
-		int level = (int) SaveObject.Get<Progress>().chestLevel + 1;
+		int level = Math.Min((int) SaveObject.Get<Progress>().chestLevel + 1, chestGraph.Length - 1);
 		string[] chest = chestGraph[level];
 		int index = chestGraph[level].Length - 1;
 		return chest[index];
