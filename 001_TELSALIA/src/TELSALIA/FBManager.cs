@@ -44,6 +44,7 @@ namespace TELSALIA
 
 		public List<FacebookEntry> facebookEntries;
 		bool inProcess;
+		bool scoreFetched;
 		public static FBManager instance;
 
 		void Awake()
@@ -128,7 +129,7 @@ namespace TELSALIA
 						/// </summary>
 						void GetFBScoreOfCurrentUser()
 						{
-							FB.API("me/score?fields=score", HttpMethod.GET, result =>
+							FB.API("me/scores?fields=score", HttpMethod.GET, result =>
 								{
 									if (string.IsNullOrEmpty(result.Error) && !result.Cancelled)
 									{
@@ -138,6 +139,7 @@ namespace TELSALIA
 											var dict        = deserializer["data"] as List<object>;
 											highScoreFacebook   = int.Parse(Convert.ToString(((Dictionary<string, object>)dict[0])["score"]));
 											print(highScoreFacebook);
+											scoreFetched = true;
 											ShareScoreOverFacebook();
 										}
 										catch (Exception e)
@@ -404,6 +406,7 @@ namespace TELSALIA
 							else
 							{
 								SetInfoText("Failed to Initialize the Facebook SDK");
+								SetFBItems(false);
 								InitNLogin();
 							}
 						}
@@ -567,7 +570,7 @@ namespace TELSALIA
 						{
 							// Zero means the score is not loaded yet. It is fetched, and the fetch
 							// callback calls this method again.
-							if (highScoreFacebook == 0)
+							if (highScoreFacebook == 0 && !scoreFetched)
 							{
 								GetFBScoreOfCurrentUser();
 								return;
