@@ -227,7 +227,7 @@ public class Puppet : MonoBehaviour
 	{
 		if(pooled)	return;
 		//so everything is supplied with at least base, it can be optimized though
-		if(poolPath == null)
+		if(string.IsNullOrEmpty(poolPath))
 		{
 			poolPath = this.name;
 			onEndGameplay = ChangeSceneReaction.Destroy;
@@ -824,14 +824,17 @@ public class Puppet : MonoBehaviour
 		while(i-->0)
 		{
 			// The master ends up as the tween with the longest duration plus delay, with loops
-			// counted; every tween checked before it loses auto-kill. Example: 2s with 0.5s delay
+			// counted; every tween other than the master loses auto-kill. Example: 2s with 0.5s delay
 			// beats 2s with none.
 			if(master != null)
 			{
-				master.SetAutoKill(false);
 				//check for the longest
 				if(master.Duration(true) + master.Delay() < tweens[i].Duration(true) + tweens[i].Delay())
+				{
+					master.SetAutoKill(false);
 			    	master = tweens[i];
+				}
+				else tweens[i].SetAutoKill(false);
 			}
 			else master = tweens[i];
 			// Tweens take on the Timeline's current time scale when one is attached.
