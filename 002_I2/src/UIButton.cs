@@ -277,12 +277,13 @@ public class UIButton : UIGrouped
 				}
 			}
 			target.Select();
-			// Runs only when Select does not throw, so after an exception the list is left filled
-			// and intercepted stays true.
+			// Runs only when Select does not throw; after an exception the list is cleared in the
+			// catch block.
 			selecteds.Clear();
 		}
 		catch(Exception e)
 		{
+			selecteds.Clear();
 			Debug.Log(e);
 		}
 	}
@@ -335,6 +336,7 @@ public class UIButton : UIGrouped
 			myControl.UpdateBehaviours();
 		}
 
+		UI.caller.CancelListen("DisableAll", OnDisableAll);
 		UI.caller.CancelListen<string[]>("DisableAllBut", OnDisableAllBut);
 		UI.caller.CancelListen("RecoverFromDisable", OnRecoverFromDisable);
 		
