@@ -16,7 +16,7 @@ public enum AxisedControl { LeftStick, RightStick, ShoulderButtons, Triggers, DP
 
 public enum HighlightToSelectType { no, yes, controller }
 
-public enum ReactionTrigger { Show, Hide, ShowHide, Highlight, UnHighlight, HighlightUnHighlight, Always, UnSelect, SelectUnselect }
+public enum ReactionTrigger { Show, Hide, ShowHide, Highlight, UnHighlight, HighlightUnHighlight, Select, UnSelect, SelectUnselect }
 
 public enum ReactionCondition { Always, Instant, NonInstant }
 

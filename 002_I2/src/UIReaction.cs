@@ -242,7 +242,7 @@ public class UIReaction : MonoBehaviour
 
 	private void OnSelect(bool instant)
 	{
-		if (trigger == ReactionTrigger.Always || trigger == ReactionTrigger.SelectUnselect)
+		if (trigger == ReactionTrigger.Select || trigger == ReactionTrigger.SelectUnselect)
 		{
 			OnCalledWrapped(instant);
 			if (!instant)
