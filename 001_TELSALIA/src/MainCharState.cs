@@ -129,10 +129,10 @@ public class MainCharState
         MainCharState.myChar.myColl.offset = Vector2.zero;
         // Reusing the "currentUpdate" key replaces the previous state's update, so only one
         // state's OnUpdate runs.
-        MainCharState.pup.SetUpdate(new System.Action(this.OnUpdate), "currentUpdate", UpdatePhase.Update, 0);
+        MainCharState.pup.SetUpdate(this.OnUpdate, "currentUpdate", UpdatePhase.Update, 0);
         MainCharState.pup.CancelWaitToDo("prevVY");
         MainCharState.pup.CancelWaitToDo("showPineRockets");
-        MainCharState.pup.RegisterControl(InputPhase.ButtonDown, ControllerButton.MOUSE, new System.Action(this.OnClickInside), "click", 30, 15);
+        MainCharState.pup.RegisterControl(InputPhase.ButtonDown, ControllerButton.MOUSE, this.OnClickInside, "click", 30, 15);
         // Only these two types react to releasing the button.
         if (MainCharState.myChar.isPollo || MainCharState.myChar.isBeast)
         {

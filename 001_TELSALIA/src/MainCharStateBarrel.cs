@@ -253,7 +253,7 @@ public class MainCharStateBarrel : MainCharState
         GameHelper.instance.spawnParticles(MainCharState.myChar, "enemies/02_particles/BarrelSinglePart", 0f, 0f, -(this.dir.x * 0.5f), 0f, true, 0f);
         // Slowing starts after 22 frames. justShot is cleared at 22 + 13 = 35, or earlier by
         // stopShoot.
-        MainCharState.pup.WaitToDo(new System.Action(this.stopShoot), this.timeBeforeSlowing, "endMode", UpdatePhase.Update, 0);
+        MainCharState.pup.WaitToDo(this.stopShoot, this.timeBeforeSlowing, "endMode", UpdatePhase.Update, 0);
         MainCharState.pup.WaitToDo(delegate
         {
             this.justShot = false;
@@ -305,7 +305,7 @@ public class MainCharStateBarrel : MainCharState
         MainCharState.myChar.vY = this.dir.y;
         MainCharState.myChar.generalSpeed += this.dir.x;
         GameHelper.instance.spawnParticles(MainCharState.myChar, "enemies/02_particles/BarrelSingleGoldenPart", 0f, 0f, -(this.dir.x * 0.33f), -8f, true, 0f);
-        MainCharState.pup.WaitToDo(new System.Action(this.stopShoot), this.timeBeforeSlowing, "endMode", UpdatePhase.Update, 0);
+        MainCharState.pup.WaitToDo(this.stopShoot, this.timeBeforeSlowing, "endMode", UpdatePhase.Update, 0);
         MainCharState.myChar.immune = true;
         MainCharState.myChar.activateBoucaneAfterBurn();
         if (SaveObject.Get<Progress>().timeAttackOpen)
@@ -326,9 +326,9 @@ public class MainCharStateBarrel : MainCharState
         // The speed is taken back in equal steps over slowingSpan - 1 frames, with slowingSpan as
         // the divisor. Taking back 26 over 26 frames removes 1 per frame, 25 in total; the rest is
         // left in remainingSpeedToRemove for OnFinish.
-        MainCharState.pup.SetLimitedUpdate(new System.Action(this.stopShootUpdate), "updateStop", this.slowingSpan - 1, UpdatePhase.Update, 0);
-        MainCharState.pup.SetUpdate(new System.Action(this.increaseGravity), "increasedGravity", UpdatePhase.Update, 0);
-        MainCharState.pup.WaitToDo(new System.Action(this.endMode), this.slowingSpan - 1, "endMode", UpdatePhase.Update, 0);
+        MainCharState.pup.SetLimitedUpdate(this.stopShootUpdate, "updateStop", this.slowingSpan - 1, UpdatePhase.Update, 0);
+        MainCharState.pup.SetUpdate(this.increaseGravity, "increasedGravity", UpdatePhase.Update, 0);
+        MainCharState.pup.WaitToDo(this.endMode, this.slowingSpan - 1, "endMode", UpdatePhase.Update, 0);
     }
 
     private void increaseGravity()
