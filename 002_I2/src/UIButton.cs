@@ -277,14 +277,14 @@ public class UIButton : UIGrouped
 				}
 			}
 			target.Select();
-			// Runs only when Select does not throw; after an exception the list is cleared in the
-			// catch block.
-			selecteds.Clear();
 		}
 		catch(Exception e)
 		{
-			selecteds.Clear();
 			Debug.Log(e);
+		}
+		finally
+		{
+			selecteds.Clear();
 		}
 	}
 	
