@@ -255,4 +255,37 @@ public class RunTests
 		Assert.Contains(SaveObject.Get<Progress>().doors[0], row => row.Any(cell => cell != -1));
 		RunScene.NoErrors();
 	});
+
+	// J15: a door used again from the pool blocks like a new one: after the first door is broken through and pooled, the
+	// same door clamps the camera 200 short of it for a wrestler too slow to break it; and after a falling death has eased
+	// that clamp past the door, the door cleared away and used again clamps 200 short once more.
+	[Fact]
+	public void APooledDoorUsedAgainClampsTheCamera() => Fresh.Run(() =>
+	{
+		var hero = Flying();
+		GameHelper.instance.distance = Level1.dLvl1 - 4500;
+		hero.generalSpeed = 100;
+		for (int i = 0; i < 60 && !Door.inst; i++) Engine.Frame();
+		var door = Door.inst;
+		for (int i = 0; i < 600 && Door.inst; i++) Engine.Frame();
+		Assert.Null(Door.inst);
+		Door Again()
+		{
+			var d = Puppet.instantiate("Doors/Door1", hero.transform.position + new Vector3(1500, 0, 0)).GetComponent<Door>();
+			d.transform.parent = GameHelper.instance.levelContainer;
+			hero.generalSpeed = 20;
+			Engine.Frame();
+			return d;
+		}
+		Assert.Same(door, Again());
+		Assert.Equal(door.transform.position.x - 200, Cameraman.inst.maxX, 1);
+		hero.isDead = true;
+		hero.y = -600;
+		Engine.Run(2.5f);
+		Assert.True(Cameraman.inst.maxX > door.transform.position.x);
+		GameMaster.caller.Call("ClearEverything");
+		Assert.Same(door, Again());
+		Assert.Equal(door.transform.position.x - 200, Cameraman.inst.maxX, 1);
+		RunScene.NoErrors();
+	});
 }

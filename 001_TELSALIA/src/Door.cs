@@ -294,6 +294,9 @@ public class Door : Base {
 		atMid = false;
 		exited = false;
 		finished = false;
+		doNotBlock = false;
+		alreadyTween = false;
+		toClamp = 200;
 		
 		particleCollider.gameObject.SetActive(true);
 		particleCollider.localPosition = particleColliderPos;
