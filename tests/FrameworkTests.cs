@@ -202,15 +202,24 @@ public class FrameworkTests
 	});
 
 	// J07: the language button switches the language; a Russian text falls back to the built-in
-	// font, wrapped to the width on every line.
+	// font, wrapped to the width on every line, the same under a scaled parent.
 	[Fact]
 	public void LanguageButtonAndForeignTextWrap() => Fresh.Run(() =>
 	{
 		FrameworkScene.Start("sc_settings", "sc_shop");
-		var label = FrameworkScene.Add<tk2dTextMesh>("label", UI.Get("sc_shop").transform, t => { t.text = "abcdef\nghijkl"; t.wordWrapWidth = 3; });
-		label.gameObject.AddComponent<MeshRenderer>();
-		label.gameObject.AddComponent<MeshFilter>();
-		label.gameObject.AddComponent<LocalizedTextMesh>();
+		var scaled = new GameObject("scaled").transform;
+		scaled.parent = UI.Get("sc_shop").transform;
+		tk2dTextMesh Label(Transform parent)
+		{
+			var t = FrameworkScene.Add<tk2dTextMesh>("label", parent, l => { l.text = "abcdef\nghijkl"; l.wordWrapWidth = 3; });
+			t.gameObject.AddComponent<MeshRenderer>();
+			t.gameObject.AddComponent<MeshFilter>();
+			t.gameObject.AddComponent<LocalizedTextMesh>();
+			return t;
+		}
+		var label = Label(UI.Get("sc_shop").transform);
+		var scaledLabel = Label(scaled);
+		scaled.localScale = new Vector3(2, 2, 1);
 		FrameworkScene.Button("sc_settings", "btChangeLanguageRussian", "ChangeLanguage");
 		FPI.inst.ShowSettings(null);
 		FrameworkScene.Tap();
@@ -219,6 +228,7 @@ public class FrameworkTests
 		UI.GetPage("sc_shop").Show();
 		Engine.Run(0.2f);
 		Assert.Equal("ab\ncd\nef\ngh\nij\nkl", label.GetComponent<TextMesh>().text);
+		Assert.Equal("ab\ncd\nef\ngh\nij\nkl", scaledLabel.GetComponent<TextMesh>().text);
 	});
 
 	// J07: a device set to Italian starts in the table's Italian.

@@ -40,8 +40,23 @@ public class TextWidthLimiter : MonoBehaviour {
         }
     }
 
+	/// <summary>
+	/// Brings the world scale to 1, as FitToWidth does, so every cached width is in unscaled units;
+	/// returns the local scale to restore.
+	/// </summary>
+	Vector3 unitScale () {
+		Vector3 scaleBefore = renderer.transform.localScale;
+		Vector3 toApply = scaleBefore;
+		toApply.x /= renderer.transform.lossyScale.x;
+		toApply.y /= renderer.transform.lossyScale.y;
+		toApply.z /= renderer.transform.lossyScale.z;
+		renderer.transform.localScale = toApply;
+		return scaleBefore;
+	}
+
 	void getSpace () {
 		string oldtext = textMesh.text;
+		Vector3 scaleBefore = unitScale();
 		Quaternion rot = renderer.transform.rotation;
 		// Bounds are axis-aligned, so rotation is cleared while measuring and then restored.
 		renderer.transform.rotation = Quaternion.identity;
@@ -54,6 +69,7 @@ public class TextWidthLimiter : MonoBehaviour {
 		float spaceSize = (renderer.bounds.size.x - (2 * asize));
 
 		renderer.transform.rotation = rot;
+		renderer.transform.localScale = scaleBefore;
 
 		dict.Add(' ', spaceSize);
 		dict.Add('a', asize);
@@ -66,6 +82,7 @@ public class TextWidthLimiter : MonoBehaviour {
 		float tot = 0;
 
         string oldtext = textMesh.text;
+		Vector3 scaleBefore = unitScale();
 
 		foreach (char c in arr) {
 			
@@ -87,6 +104,7 @@ public class TextWidthLimiter : MonoBehaviour {
 		}
 
         textMesh.text = oldtext;
+		renderer.transform.localScale = scaleBefore;
 		return tot;
 	}
 	
